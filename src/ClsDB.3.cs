@@ -1,0 +1,429 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity.Validation;
+using System.IO;
+using System.Linq;
+using System.Security.AccessControl;
+using System.Security.Cryptography;
+
+namespace SelmeLor
+{
+	public partial class ClsDB
+	{
+		public DownloadChunk Download_FR_Audio_FileChunk(long taskId, long filePosition)
+		{
+			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).Any<ClsFRABuffer>())
+			{
+				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).FirstOrDefault<ClsFRABuffer>();
+				if (DateBuffer.FilePosition_FRA == filePosition)
+				{
+					byte[] array = File.ReadAllBytes(DateBuffer.FilePath_FRA);
+					long Default_ArraySize = 0L;
+					if (array.Length > DateBuffer.FilePosition_FRA + ClsConstClass.Default_ArraySize)
+					{
+						Default_ArraySize = ClsConstClass.Default_ArraySize;
+					}
+					else
+					{
+						Default_ArraySize = array.Length - DateBuffer.FilePosition_FRA;
+					}
+					byte[] array3 = this.SubByteArrayFRA(taskId, array, Default_ArraySize);
+					DateBuffer.Data_FRA = ClsConstClass.Combine_Download(DateBuffer.Data_FRA, array3);
+					return new DownloadChunk
+					{
+						Data = array3,
+						EndOfFile = DateBuffer.Status_FRA
+					};
+				}
+				byte[] array2 = new byte[0];
+				return new DownloadChunk
+				{
+					Data = array2,
+					EndOfFile = true
+				};
+			}
+			byte[] emptyData = new byte[0];
+			return new DownloadChunk
+			{
+				Data = emptyData,
+				EndOfFile = true
+			};
+		}
+
+		public string End_FR_Audio_FileDownload(long taskId)
+		{
+			try
+			{
+				if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).Any<ClsFRABuffer>())
+				{
+					ClsFRABuffer ClsFRABuffer2 = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).FirstOrDefault<ClsFRABuffer>();
+					string text = ClsFRABuffer2.FilePath_FRA;
+					byte[] contentBytes = File.ReadAllBytes(text);
+					return ClsConstClass.MD5SHA1(contentBytes);
+				}
+				return "";
+			}
+			catch (Exception)
+			{
+				return "";
+			}
+			finally
+			{
+				try
+				{
+					ClsConstClass.LstFRABuffer.Remove(ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).FirstOrDefault<ClsFRABuffer>());
+				}
+				catch
+				{
+				}
+			}
+		}
+
+		public bool Begin_FR_Doc_FileUpload(long TaskID, int UserID)
+		{
+			bool result;
+			try
+			{
+				if (ClsConstClass.LstFRDDBuffer == null)
+				{
+					ClsConstClass.LstFRDDBuffer = new List<ClsFRDDBuffer>();
+				}
+				if (ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).Any<ClsFRDDBuffer>())
+				{
+					ClsConstClass.LstFRDDBuffer.Remove(ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>());
+				}
+				WELDETECEntities WeldetecDB = new WELDETECEntities();
+				FRFileList DBRow = WeldetecDB.FRFileLists.SingleOrDefault((FRFileList b) => b.TaskID == TaskID && b.Status != ClsConstClass.FR_Rejected);
+				if (DBRow != null)
+				{
+					int? num4 = DBRow.UserID;
+					int num5 = UserID;
+					if (num4.GetValueOrDefault() == num5 && num4 != null)
+					{
+						ClsConstClass.LstFRDDBuffer.Add(new ClsFRDDBuffer
+						{
+							UserID = UserID,
+							TaskID = TaskID,
+							FileName = DBRow.FileName,
+							FilePosition = 0L,
+							Data = new byte[0]
+						});
+						result = true;
+					}
+					else
+					{
+						result = false;
+					}
+				}
+				else
+				{
+					result = false;
+				}
+			}
+			catch
+			{
+				result = true;
+			}
+			return result;
+		}
+
+		public bool Upload_FR_Doc_FileChunk(long TaskID, byte[] Data, int FilePosition)
+		{
+			try
+			{
+				if (ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).Any<ClsFRDDBuffer>())
+				{
+					ClsFRDDBuffer DateBuffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
+					if (DateBuffer.FilePosition > FilePosition)
+					{
+						return false;
+					}
+					DateBuffer.Data = ClsConstClass.Combine(DateBuffer.Data, Data);
+					DateBuffer.FilePosition = DateBuffer.Data.Length;
+					return true;
+				}
+				return false;
+			}
+			catch
+			{
+				return false;
+			}
+		}
+
+		public bool End_FR_Doc_FileUpload(long TaskID, string Hash, FrDemo Demo)
+		{
+			try
+			{
+				if (ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).Any<ClsFRDDBuffer>())
+				{
+					ClsFRDDBuffer DateBuffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
+					FRFileUploadDetails fileDetails = this.GetFileDetails(TaskID);
+					string text = fileDetails.Folder;
+					string text2 = fileDetails.FileName + ".doc";
+					string text3 = ClsConstClass.path_ + text + "\\Doc";
+					if (!Directory.Exists(text3))
+					{
+						Directory.CreateDirectory(text3);
+					}
+					string text4 = ClsConstClass.MD5SHA1(DateBuffer.Data);
+					if (text4 == Hash)
+					{
+						File.WriteAllBytes(text3 + "\\" + text2, DateBuffer.Data);
+						this.CompleteTaskFR_(TaskID);
+						int num4 = this.Update_InhouseFR(TaskID, Demo);
+						if (num4 == 1)
+						{
+							return true;
+						}
+						return false;
+					}
+					return false;
+				}
+				return false;
+			}
+			catch
+			{
+				return false;
+			}
+			finally
+			{
+				ClsConstClass.LstFRDDBuffer.Remove(ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>());
+			}
+		}
+
+		public byte[] SubByteArrayFRA(long TaskID, byte[] byteArray, long len)
+		{
+			byte[] array;
+			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == TaskID).Any<ClsFRABuffer>())
+			{
+				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == TaskID).FirstOrDefault<ClsFRABuffer>();
+				if (DateBuffer.FilePosition_FRA < byteArray.Length)
+				{
+					if (!(byteArray.Length < DateBuffer.FilePosition_FRA + ClsConstClass.Default_ArraySize))
+					{
+						array = new byte[len];
+						Array.Copy(byteArray, DateBuffer.FilePosition_FRA, array, 0L, len);
+						DateBuffer.FilePosition_FRA += ClsConstClass.Default_ArraySize;
+						if (byteArray.Length == DateBuffer.FilePosition_FRA + ClsConstClass.Default_ArraySize)
+						{
+							DateBuffer.Status_FRA = true;
+						}
+						else
+						{
+							DateBuffer.Status_FRA = false;
+						}
+						return array;
+					}
+					long num = byteArray.Length - DateBuffer.FilePosition_FRA;
+					array = new byte[num];
+					Array.Copy(byteArray, DateBuffer.FilePosition_FRA, array, 0L, num);
+					DateBuffer.FilePosition_FRA += num;
+					DateBuffer.Status_FRA = true;
+					return array;
+				}
+				array = new byte[0];
+				return array;
+			}
+			array = new byte[0];
+			return array;
+		}
+
+		public byte[] SubByteArrayFRD(long TaskID, byte[] byteArray, long len)
+		{
+			byte[] array;
+			if (ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID == TaskID).Any<ClsFRDBuffer>())
+			{
+				ClsFRDBuffer DateBuffer = ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDBuffer>();
+				if (DateBuffer.FilePosition_FRD < byteArray.Length)
+				{
+					if (!(byteArray.Length < DateBuffer.FilePosition_FRD + ClsConstClass.Default_ArraySize))
+					{
+						array = new byte[len];
+						Array.Copy(byteArray, DateBuffer.FilePosition_FRD, array, 0L, len);
+						if (byteArray.Length == DateBuffer.FilePosition_FRD + ClsConstClass.Default_ArraySize)
+						{
+							DateBuffer.FilePosition_FRD += ClsConstClass.Default_ArraySize;
+							DateBuffer.Status_FRD = true;
+						}
+						else
+						{
+							DateBuffer.FilePosition_FRD += ClsConstClass.Default_ArraySize;
+							DateBuffer.Status_FRD = false;
+						}
+						return array;
+					}
+					long num = byteArray.Length - DateBuffer.FilePosition_FRD;
+					array = new byte[num];
+					Array.Copy(byteArray, DateBuffer.FilePosition_FRD, array, 0L, num);
+					DateBuffer.FilePosition_FRD += num;
+					DateBuffer.Status_FRD = true;
+					return array;
+				}
+				array = new byte[0];
+				return array;
+			}
+			array = new byte[0];
+			return array;
+		}
+
+		public int Is_ValidFRCheck(long TaskID, int UserID)
+		{
+			WELDETECEntities weldetecEntities = new WELDETECEntities();
+			InhouseWorkFlow Dbrow = weldetecEntities.InhouseWorkFlows.SingleOrDefault((InhouseWorkFlow b) => b.TaskID == TaskID);
+			if (Dbrow != null)
+			{
+				int? workStatus = Dbrow.WorkStatus;
+				int readyFor_FR = ClsConstClass.ReadyFor_FR;
+				if (workStatus.GetValueOrDefault() == readyFor_FR && workStatus != null)
+				{
+					return ClsConstClass.FR_Check_Success;
+				}
+				return ClsConstClass.FR_Check_Failed;
+			}
+			return ClsConstClass.FR_Check_Error;
+		}
+
+		public int Is_ValidUploadCheck(long TaskID, int UserID, int UserType)
+		{
+			WELDETECEntities weldetecEntities = new WELDETECEntities();
+			InhouseWorkFlow inhouseWorkFlow = weldetecEntities.InhouseWorkFlows.SingleOrDefault((InhouseWorkFlow b) => b.TaskID == TaskID);
+			if (inhouseWorkFlow == null)
+			{
+				return ClsConstClass.Upload_Check_Error;
+			}
+			int? workStatus = inhouseWorkFlow.WorkStatus;
+			if (UserType == ClsConstClass.MLS || UserType == ClsConstClass.QA)
+			{
+				if ((workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_MLS && workStatus != null) || (workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_QA && workStatus != null))
+				{
+					return ClsConstClass.Upload_Check_Success;
+				}
+				return ClsConstClass.Upload_Check_Failed;
+			}
+			if (UserType == ClsConstClass.QC)
+			{
+				if (workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_QC && workStatus != null)
+				{
+					return ClsConstClass.Upload_Check_Success;
+				}
+				return ClsConstClass.Upload_Check_Failed;
+			}
+			if (UserType == ClsConstClass.QC2)
+			{
+				if (workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_QC2 && workStatus != null)
+				{
+					return ClsConstClass.Upload_Check_Success;
+				}
+				return ClsConstClass.Upload_Check_Failed;
+			}
+			return ClsConstClass.Upload_Check_Failed;
+		}
+
+		public int Update_InhouseFR(long TaskID, FrDemo Demo)
+		{
+			int result;
+			if (ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).Any<ClsFRDDBuffer>())
+			{
+				ClsFRDDBuffer DateBuffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
+				int UserType = this.GetUserRole(DateBuffer.UserID);
+				if (UserType == ClsConstClass.FR)
+				{
+					WELDETECEntities weldetecEntities = new WELDETECEntities();
+					InhouseWorkFlow inhouseWorkFlow2 = weldetecEntities.InhouseWorkFlows.SingleOrDefault((InhouseWorkFlow b) => b.TaskID == TaskID);
+					if (inhouseWorkFlow2 != null)
+					{
+						inhouseWorkFlow2.Inuse = new int?(ClsConstClassHT.NotInuse);
+						inhouseWorkFlow2.Allotted = new int?(ClsConstClassHT.NotAlloted);
+						inhouseWorkFlow2.AutoSaved = new int?(ClsConstClassHT.AutoSaved_No);
+						inhouseWorkFlow2.HomeTrans = new int?(ClsConstClassHT.NotAlloted);
+						inhouseWorkFlow2.AutoSavedUser = new int?(0);
+						inhouseWorkFlow2.WorkStatus = new int?(ClsConstClass.Finished);
+						inhouseWorkFlow2.FR = new int?(DateBuffer.UserID);
+						inhouseWorkFlow2.PatientName = Demo.PatientName;
+						inhouseWorkFlow2.DOB = Demo.DOB;
+						inhouseWorkFlow2.MRN = Demo.MRN;
+						inhouseWorkFlow2.DictatorInitials = Demo.DictatorInitials;
+						inhouseWorkFlow2.FRLC = new decimal?(Demo.LC);
+						inhouseWorkFlow2.FRDate = new DateTime?(DateTime.Now);
+						try
+						{
+							weldetecEntities.SaveChanges();
+							result = 1;
+						}
+						catch
+						{
+							result = 0;
+						}
+					}
+					else
+					{
+						result = 0;
+					}
+				}
+				else
+				{
+					result = 0;
+				}
+			}
+			else
+			{
+				result = 0;
+			}
+			return result;
+		}
+
+		public CancelInfo[] GetCancelledFR(CancelInfo[] ActiveTasks)
+		{
+			long[] FRIDs = new long[ActiveTasks.Count<CancelInfo>()];
+			for (int i = 0; i < ActiveTasks.Count<CancelInfo>(); i++)
+			{
+				FRIDs[i] = ActiveTasks[i].HTID;
+			}
+			WELDETECEntities weldetecEntities = new WELDETECEntities();
+			List<CancelInfo> cancelledTasks = (from x in weldetecEntities.FRFileLists
+			where x.Status == ClsConstClass.FR_Rejected && FRIDs.Contains((long)x.FRID)
+			select new CancelInfo
+			{
+				HTID = x.FRID
+			}).ToList<CancelInfo>();
+			return cancelledTasks.ToArray();
+		}
+
+		public int GetUserRole(int UserID)
+		{
+			WELDETECEntities WeldetecDB = new WELDETECEntities();
+			User item = WeldetecDB.Users.SingleOrDefault((User b) => b.ID == UserID);
+			if (item != null)
+			{
+				return item.Role.Value;
+			}
+			return 0;
+		}
+
+		public List<FrFileList> GetFRTasks(int UserID)
+		{
+			WELDETECEntities weldetecEntities = new WELDETECEntities();
+			var IQ_Files = from F in weldetecEntities.FRFileLists
+			join I in weldetecEntities.InhouseWorkFlows on F.TaskID equals I.TaskID
+			select new
+			{
+				F,
+				I
+			};
+			return IQ_Files.Where(P => P.F.UserID == UserID && P.F.Status == ClsConstClass.FR_Processing && P.F.Active == ClsConstClass.FR_Active).ToList()
+			.Select((x, index) => new FrFileList
+			{
+				SLNO = index + 1,
+				FRID = x.F.FRID,
+				TaskID = x.F.TaskID.Value,
+				PatientName = x.I.PatientName,
+				DOB = ((x.I.DOB != null) ? x.I.DOB : ""),
+				HospitalNo = x.I.MRN,
+				DictatorInitials = x.I.DictatorInitials,
+				Folder = x.F.Folder,
+				FileName = x.F.FileName,
+				Priority = x.F.Priority.Value
+			}).ToList<FrFileList>();
+		}
+	}
+}
