@@ -1,4 +1,3 @@
-using LibVLCSharp.Shared;
 using System;
 using System.Collections.Generic;
 using System.Data;

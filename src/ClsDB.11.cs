@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
-using SelmeLor.Helper;
 
 namespace SelmeLor
 {
@@ -11,7 +10,7 @@ namespace SelmeLor
     /// This class serves the department summary report. Each public method opens its own Entity
     /// Framework context and disposes it before returning.
     /// </summary>
-    public class ClsDB
+    public partial class ClsDB
     {
         //FR -Summary Department
         public List<FRDepartmentReport> GetSummaryDepartment(DateTime DtFrom, DateTime DtTo, int Type, int HospID, string Dept)

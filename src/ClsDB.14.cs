@@ -1,6 +1,5 @@
 using WELDETEC.DB;
 using WELDETEC.DB.Models;
-using SelmeLor.TranscriptionLogging;
 using System;
 using System.Collections;
 using System.Collections.Generic;

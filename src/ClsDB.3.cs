@@ -12,9 +12,9 @@ namespace SelmeLor
 	{
 		public DownloadChunk Download_FR_Audio_FileChunk(long taskId, long filePosition)
 		{
-			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).Any<ClsFRABuffer>())
+			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).Any<ClsFRABuffer>())
 			{
-				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).FirstOrDefault<ClsFRABuffer>();
+				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>();
 				if (DateBuffer.FilePosition_FRA == filePosition)
 				{
 					byte[] array = File.ReadAllBytes(DateBuffer.FilePath_FRA);
@@ -54,9 +54,9 @@ namespace SelmeLor
 		{
 			try
 			{
-				if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).Any<ClsFRABuffer>())
+				if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).Any<ClsFRABuffer>())
 				{
-					ClsFRABuffer ClsFRABuffer2 = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).FirstOrDefault<ClsFRABuffer>();
+					ClsFRABuffer ClsFRABuffer2 = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>();
 					string text = ClsFRABuffer2.FilePath_FRA;
 					byte[] contentBytes = File.ReadAllBytes(text);
 					return ClsConstClass.MD5SHA1(contentBytes);
@@ -71,7 +71,7 @@ namespace SelmeLor
 			{
 				try
 				{
-					ClsConstClass.LstFRABuffer.Remove(ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == taskId).FirstOrDefault<ClsFRABuffer>());
+					ClsConstClass.LstFRABuffer.Remove(ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>());
 				}
 				catch
 				{
@@ -194,9 +194,9 @@ namespace SelmeLor
 		public byte[] SubByteArrayFRA(long TaskID, byte[] byteArray, long len)
 		{
 			byte[] array;
-			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == TaskID).Any<ClsFRABuffer>())
+			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == TaskID).Any<ClsFRABuffer>())
 			{
-				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskId == TaskID).FirstOrDefault<ClsFRABuffer>();
+				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == TaskID).FirstOrDefault<ClsFRABuffer>();
 				if (DateBuffer.FilePosition_FRA < byteArray.Length)
 				{
 					if (!(byteArray.Length < DateBuffer.FilePosition_FRA + ClsConstClass.Default_ArraySize))
@@ -231,9 +231,9 @@ namespace SelmeLor
 		public byte[] SubByteArrayFRD(long TaskID, byte[] byteArray, long len)
 		{
 			byte[] array;
-			if (ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID == TaskID).Any<ClsFRDBuffer>())
+			if (ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID_FRD == TaskID).Any<ClsFRDBuffer>())
 			{
-				ClsFRDBuffer DateBuffer = ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDBuffer>();
+				ClsFRDBuffer DateBuffer = ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID_FRD == TaskID).FirstOrDefault<ClsFRDBuffer>();
 				if (DateBuffer.FilePosition_FRD < byteArray.Length)
 				{
 					if (!(byteArray.Length < DateBuffer.FilePosition_FRD + ClsConstClass.Default_ArraySize))

@@ -5,7 +5,6 @@ namespace SelmeLor
     using System.Linq;
     using System.Data;
     using System.IO;
-    using TagLib;
     using System.Data.Entity;
 
     public class ClsDBFRM

@@ -1,11 +1,9 @@
-using LibVLCSharp.Shared;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Security.Cryptography;
 using System.ServiceModel;
-using TagLib;
 using System.Data.Entity.Validation;
 namespace SelmeLor
 {

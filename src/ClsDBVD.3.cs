@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using wmplib;
-using FileSearcher;
 using System.Data.OleDb;
 using System.Data.Objects.SqlClient;
 using System.Data.Entity;

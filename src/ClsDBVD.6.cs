@@ -1,4 +1,3 @@
-using LibVLCSharp.Shared;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -8,7 +7,6 @@ using System.Net.Mail;
 using System.Net.NetworkInformation;
 using System.ServiceModel.Channels;
 using System.Timers;
-using WMPLib;
 
 namespace SelmeLor
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.IO;
 using System.Data;
-using LibVLCSharp.Shared;
 
 using System.Runtime.Remoting.Messaging;
 using System.Data.Entity;
@@ -100,7 +99,7 @@ namespace SelmeLor
                 // Runs on every path, including the early returns and the exception path.
                 try
                 {
-                    ClsConstClassHT.LstHTBuffer.Remove(ClsConstClassHT.LstHTBuffer.Where(a => a.TaskID == TaskID).FirstOrDefault());
+                    ClsConstClassVD.LstVDBuffer.Remove(ClsConstClassVD.LstVDBuffer.Where(a => a.TaskID == TaskID).FirstOrDefault());
                 }
                 catch { }
             }
@@ -384,8 +383,8 @@ namespace SelmeLor
 
             WELDETECEntities k = new WELDETECEntities();
             // Only jobs called back from outsourcing are returned, each carrying just its ID.
-            List<CancelInfo> info = k.OutTrans.Where(x => x.Active == ClsConstClassVD.OutTrans_CalledBack && HTIDs.Contains((int)x.OSID)).
-            Select(a => new CancelInfo { HTID = (long)a.OSID }).ToList();
+            List<CancelInfo> info = k.OutTrans.Where(x => x.Active == ClsConstClassVD.OutTrans_CalledBack && HTIDs.Contains(x.OTID)).
+            Select(a => new CancelInfo { HTID = a.OTID }).ToList();
 
             return info.ToArray();
         }

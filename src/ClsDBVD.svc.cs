@@ -311,7 +311,7 @@ namespace SelmeLor
             {
                 try
                 {
-                    ClsConstClassHT.LstDocBuffer.Remove(ClsConstClassHT.LstDocBuffer.Where(x => x.TaskID == taskId).FirstOrDefault());
+                    ClsConstClassVD.LstDocBuffer.Remove(ClsConstClassVD.LstDocBuffer.Where(x => x.TaskID == taskId).FirstOrDefault());
                 }
                 catch { }
             }

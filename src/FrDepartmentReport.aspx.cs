@@ -1,5 +1,3 @@
-using SelmeLor.Infrastructure.Utilities.Common;
-using SelmeLor.Infrastructure.Utilities.Database;
 using System;
 using System.Data;
 using System.Web.UI.WebControls;

@@ -232,6 +232,48 @@ namespace SelmeLor
             get { return _DateTo; }
             set { _DateTo = value; }
         }
+        string _SearchKeyWord;
+        [DataMember]
+        public string SearchKeyWord
+        {
+            get { return _SearchKeyWord; }
+            set { _SearchKeyWord = value; }
+        }
+        string _Dictator;
+        [DataMember]
+        public string Dictator
+        {
+            get { return _Dictator; }
+            set { _Dictator = value; }
+        }
+        string _DateBOne;
+        [DataMember]
+        public string DateBOne
+        {
+            get { return _DateBOne; }
+            set { _DateBOne = value; }
+        }
+        string _DateBTwo;
+        [DataMember]
+        public string DateBTwo
+        {
+            get { return _DateBTwo; }
+            set { _DateBTwo = value; }
+        }
+        int _IntDurOne;
+        [DataMember]
+        public int IntDurOne
+        {
+            get { return _IntDurOne; }
+            set { _IntDurOne = value; }
+        }
+        int _IntDurTwo;
+        [DataMember]
+        public int IntDurTwo
+        {
+            get { return _IntDurTwo; }
+            set { _IntDurTwo = value; }
+        }
     }
 
     [DataContract]

@@ -1,6 +1,5 @@
 namespace SelmeLor
 {
-    using SelmeLor.ModelClass;
     using System.Data.SqlClient;
 
     using System.Runtime.Serialization;

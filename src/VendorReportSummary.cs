@@ -1,6 +1,5 @@
 namespace SelmeLor
 {
-    using SelmeLor.ModelClass;
     using System.Data.SqlClient;
 
     using System.Runtime.Serialization;
@@ -18,6 +17,7 @@ namespace SelmeLor
         private string _User;
         private string _Role;
         private decimal _LC;
+        private string _LCS;
 
         [DataMember()]
         public int Slno
@@ -56,6 +56,16 @@ namespace SelmeLor
         {
             get { return _LC; }
             set { _LC = value; }
+        }
+
+        /// <summary>
+        /// LC as display text with two decimals.
+        /// </summary>
+        [DataMember()]
+        public string LCS
+        {
+            get { return _LCS; }
+            set { _LCS = value; }
         }
 
     }

@@ -1,0 +1,9 @@
+namespace SelmeLor
+{
+    // Hospital table
+    public class Hospital
+    {
+        public int HospitalID { get; set; }
+        public string HospitalName { get; set; }
+    }
+}

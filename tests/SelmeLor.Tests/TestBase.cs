@@ -1,0 +1,53 @@
+using System;
+using System.Configuration;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using SelmeLor;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SelmeLor.Tests
+{
+    /// <summary>
+    /// Each test starts on a fresh database made from Schema.sql and empty folders, and calls the
+    /// service as the host does.
+    /// </summary>
+    public abstract class TestBase
+    {
+        protected const string Root = "/tmp/selmelor-tests/";
+        protected readonly WELDETECOutsourcingService Service = new WELDETECOutsourcingService();
+        private static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["TyperDataDBContext"].ConnectionString;
+        private static readonly string[] Folders = ConfigurationManager.AppSettings.AllKeys.Select(k => ConfigurationManager.AppSettings[k]).ToArray();
+
+        protected TestBase()
+        {
+            SQLiteConnection.ClearAllPools();
+            if (Directory.Exists(Root)) Directory.Delete(Root, true);
+            foreach (string folder in Folders)
+                Directory.CreateDirectory(folder);
+            using (SQLiteConnection con = new SQLiteConnection(ConnectionString))
+            {
+                con.Open();
+                using (SQLiteCommand cmd = new SQLiteCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql")), con))
+                    cmd.ExecuteNonQuery();
+            }
+        }
+
+        protected static T Add<T>(T row) where T : class
+        {
+            using (WELDETECEntities db = new WELDETECEntities())
+            {
+                db.Set<T>().Add(row);
+                db.SaveChanges();
+            }
+            return row;
+        }
+
+        protected static WELDETECEntities Db()
+        {
+            return new WELDETECEntities();
+        }
+    }
+}
