@@ -1504,7 +1504,7 @@ namespace SelmeLor
                                 temp = new byte[len];
                                 Array.Copy(MidBuffer, buffer.FilePosition, temp, 0, len);
                                 buffer.FilePosition += ClsConstClass.Default_ArraySize;
-                                if (MidBuffer.Length == (buffer.FilePosition + ClsConstClass.Default_ArraySize))
+                                if (MidBuffer.Length == buffer.FilePosition)
                                 {
                                     buffer.Status = true;
                                 }

@@ -301,7 +301,7 @@ namespace SelmeLor
                         byte[] buffer = new byte[len];
                         Array.Copy(byteArray, objBuff.FilePosition, buffer, 0, len);
                         objBuff.FilePosition = objBuff.FilePosition + ClsConstClassHT.Default_ArraySize;
-                        if (byteArray.Length == objBuff.FilePosition + ClsConstClassHT.Default_ArraySize)
+                        if (byteArray.Length == objBuff.FilePosition)
                         {
                             objBuff.Status = true;
                         }
