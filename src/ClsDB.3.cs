@@ -204,7 +204,7 @@ namespace SelmeLor
 						array = new byte[len];
 						Array.Copy(byteArray, DateBuffer.FilePosition_FRA, array, 0L, len);
 						DateBuffer.FilePosition_FRA += ClsConstClass.Default_ArraySize;
-						if (byteArray.Length == DateBuffer.FilePosition_FRA + ClsConstClass.Default_ArraySize)
+						if (byteArray.Length == DateBuffer.FilePosition_FRA)
 						{
 							DateBuffer.Status_FRA = true;
 						}
