@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using SelmeLor;
 using Xunit;
 
@@ -20,6 +21,15 @@ namespace SelmeLor.Tests
         protected readonly WELDETECOutsourcingService Service = new WELDETECOutsourcingService();
         private static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["TyperDataDBContext"].ConnectionString;
         private static readonly string[] Folders = ConfigurationManager.AppSettings.AllKeys.Select(k => ConfigurationManager.AppSettings[k]).ToArray();
+
+        static TestBase()
+        {
+            // Under Mono, EF's first query loads System.Web, whose config system (outside a web host)
+            // no longer sees this test config: let the classes that keep settings in statics read
+            // them before that.
+            RuntimeHelpers.RunClassConstructor(typeof(ClsConstClass).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(WELDETEC.DB.TyperDataDBContext).TypeHandle);
+        }
 
         protected TestBase()
         {
