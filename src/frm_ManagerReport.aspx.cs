@@ -6,8 +6,8 @@ namespace SelmeLor
     public partial class frm_ManagerReport : System.Web.UI.Page
     {
         /// <summary>
-        /// These instances are created on every request even though the handlers below do not use
-        /// them.
+        /// These instances are created on every request; the refresh handler reads the report
+        /// through DB.
         /// </summary>
         ClsDB DB = new ClsDB();
         ClsConstClass constval = new ClsConstClass();
@@ -17,13 +17,17 @@ namespace SelmeLor
         }
 
         /// <summary>
-        /// Refresh and row binding currently do nothing, so the grid shows no data.
+        /// Refresh fills the grid with the FR manager's report of today.
         /// </summary>
         protected void btnRefresh_Click(object sender, EventArgs e)
         {
-
+            gvWFM.DataSource = DB.GetFRMDashboardReport(ClsConstClass.AbsoluteStart(DateTime.Today), ClsConstClass.AbsoluteEnd(DateTime.Today));
+            gvWFM.DataBind();
         }
 
+        /// <summary>
+        /// Rows are shown as bound, with no per-row changes.
+        /// </summary>
         protected void gvWFM_RowDataBound(object sender, GridViewRowEventArgs e)
         {
 
