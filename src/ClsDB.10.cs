@@ -119,9 +119,9 @@ namespace SelmeLor
                                               Department = x.KCHP.Department
                                           }).ToList();
 
-                    // The second set is read with its own ToList, then merged in memory with
-                    // Union. Union compares the anonymous rows by all six field values.
-                    var HospitalWorkMLS = HospitalWork1.Union(Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd &&
+                    // The second set is read with its own ToList, then appended in memory with
+                    // Concat, so every file counts, even two of one client in the same state.
+                    var HospitalWorkMLS = HospitalWork1.Concat(Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd &&
                                                              x.WorkStatus != ClsConstClass.ReadyFor_MLS && x.WorkStatus != ClsConstClass.ReadyFor_FR)
                                           .Join(Context.Tasks.Where(x => x.status != ClsConstClass.Status_Complete), 
                                           IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new { IH, TK })
@@ -171,7 +171,7 @@ namespace SelmeLor
 
                     // The HospID filter must appear in this second query as well. Otherwise rows
                     // from other hospitals would enter the merged list.
-                    var HospitalWorkMLS = HospitalWork1.Union(Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.HospitalID == HospID &&
+                    var HospitalWorkMLS = HospitalWork1.Concat(Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.HospitalID == HospID &&
                                                             x.WorkStatus != ClsConstClass.ReadyFor_MLS && x.WorkStatus != ClsConstClass.ReadyFor_FR).
                                           Join(Context.Tasks.Where(x => x.status != ClsConstClass.Status_Complete),
                                           IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new { IH, TK })
