@@ -445,7 +445,7 @@ namespace SelmeLor
         {
             WELDETECEntities weldetec = new WELDETECEntities();
             var x = weldetec.Users.Where(a => a.Name == UserName);
-            if (x == null)
+            if (!x.Any())
             {
                 return true;
             }
