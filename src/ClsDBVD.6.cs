@@ -73,7 +73,7 @@ namespace SelmeLor
                             Active = ClsConstClassVD.Active,
                         };
                         db.OutTrans.Add(Alloted);
-                        var OSUpdate = db.OutSourceds.SingleOrDefault(b => b.OSID == Outsourced.First().OSID);
+                        var OSUpdate = db.OutSourceds.SingleOrDefault(b => b.OSID == LstID.OSID);
                         if (OSUpdate != null)
                         {
                             OSUpdate.Allotted = ClsConstClassVD.Alloted;
