@@ -254,7 +254,7 @@ namespace SelmeLor
                         var returnVal = new byte[len];
                         Array.Copy(byteArray, CurrChunk.FilePosition, returnVal, 0, len);
                         CurrChunk.FilePosition += ClsConstClass.Default_ArraySize;
-                        if (byteArray.Length == (CurrChunk.FilePosition + ClsConstClass.Default_ArraySize))
+                        if (byteArray.Length == CurrChunk.FilePosition)
                             CurrChunk.Status = true;
                         else
                             CurrChunk.Status = false;
