@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using SelmeLor;
 using Xunit;
 
@@ -20,6 +21,15 @@ namespace SelmeLor.Tests
         protected readonly WELDETECOutsourcingService Service = new WELDETECOutsourcingService();
         private static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["TyperDataDBContext"].ConnectionString;
         private static readonly string[] Folders = ConfigurationManager.AppSettings.AllKeys.Select(k => ConfigurationManager.AppSettings[k]).ToArray();
+
+        static TestBase()
+        {
+            // Under Mono, EF's first model load brings in System.Web, after which ConfigurationManager
+            // answers from the machine config only (no appSettings): read the service's settings first.
+            RuntimeHelpers.RunClassConstructor(typeof(ClsConstClass).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(ClsConstClassHT).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(WELDETEC.DB.TyperDataDBContext).TypeHandle);
+        }
 
         protected TestBase()
         {
