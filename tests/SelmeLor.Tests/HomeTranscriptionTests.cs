@@ -403,25 +403,6 @@ namespace SelmeLor.Tests
             return Add(new HomeTran { TaskID = taskId, UserID = userId, Date = DateTime.Today, AllotmentDate = DateTime.Now, Folder = Today, FileName = "f" + taskId + ".wav", Duration = 60, Priority = 1, Status = status, Active = active });
         }
 
-        // PCM, 8 kHz, mono, 8 bit.
-        private static byte[] Wav(int seconds)
-        {
-            int n = 8000 * seconds;
-            MemoryStream ms = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(ms);
-            w.Write("RIFF".ToCharArray()); w.Write(36 + n); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8);
-            w.Write("data".ToCharArray()); w.Write(n); w.Write(Enumerable.Repeat((byte)128, n).ToArray());
-            return ms.ToArray();
-        }
-
-        private static byte[] Bytes(int n)
-        {
-            byte[] b = new byte[n];
-            new Random(n).NextBytes(b);
-            return b;
-        }
-
         private static byte[] Put(string path, byte[] data)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));

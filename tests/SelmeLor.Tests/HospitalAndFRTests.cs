@@ -15,19 +15,6 @@ namespace SelmeLor.Tests
         private static readonly DateTime Day = new DateTime(2024, 3, 5, 10, 0, 0);
         private const string DayFolder = Root + "Files/05032024/";
 
-        private static byte[] Wav(int seconds)
-        {
-            int n = 8000 * seconds;
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + n); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8);
-            w.Write(Encoding.ASCII.GetBytes("data")); w.Write(n); w.Write(Enumerable.Repeat((byte)128, n).ToArray());
-            return ms.ToArray();
-        }
-
-        private static byte[] Bytes(int size) => Enumerable.Range(0, size).Select(i => (byte)(i * 7 % 251)).ToArray();
-
         private static string Put(string sub, string name, byte[] data)
         {
             Directory.CreateDirectory(DayFolder + sub);

@@ -55,6 +55,27 @@ namespace SelmeLor.Tests
             return row;
         }
 
+        /// <summary>
+        /// A playable WAV of the given length: PCM, 8 kHz, mono, 8 bit.
+        /// </summary>
+        protected static byte[] Wav(int seconds)
+        {
+            int n = 8000 * seconds;
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            w.Write("RIFF".ToCharArray()); w.Write(36 + n); w.Write("WAVEfmt ".ToCharArray());
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8);
+            w.Write("data".ToCharArray()); w.Write(n); w.Write(Enumerable.Repeat((byte)128, n).ToArray());
+            return ms.ToArray();
+        }
+
+        protected static byte[] Bytes(int n)
+        {
+            byte[] b = new byte[n];
+            new Random(n).NextBytes(b);
+            return b;
+        }
+
         protected static WELDETECEntities Db()
         {
             return new WELDETECEntities();

@@ -43,13 +43,6 @@ namespace SelmeLor.Tests
             Service.EditAllotFiles(V, files.Select(f => new VendorAllotOSID { OSID = (int)f.OSID }).ToList());
         }
 
-        private static byte[] Bytes(int n)
-        {
-            byte[] b = new byte[n];
-            new Random(n).NextBytes(b);
-            return b;
-        }
-
         private static string Put(string kind, string name, byte[] data)
         {
             string dir = Path.Combine(Root, "Files", Folder, kind);
