@@ -64,24 +64,6 @@ namespace SelmeLor.Tests
         }
 
         // Pulls chunks from position 0 until EndOfFile, as the client does.
-        private static byte[] Pull(Func<int, Tuple<byte[], bool>> chunk)
-        {
-            var all = new List<byte>();
-            for (int calls = 0; ; calls++)
-            {
-                Assert.True(calls < 10);
-                var c = chunk(all.Count);
-                all.AddRange(c.Item1);
-                if (c.Item2) return all.ToArray();
-            }
-        }
-
-        private static string Md5(byte[] data)
-        {
-            using (var md5 = MD5.Create())
-                return string.Concat(md5.ComputeHash(data).Select(b => b.ToString("x2")));
-        }
-
         // 1. Login and password
         [Fact]
         public void ManagerLogsInAndChangesPassword()
@@ -319,12 +301,12 @@ namespace SelmeLor.Tests
             Assert.Equal(new object[] { 1L, "file1.wav" }, new object[] { file.TaskID, file.FileName });
             var ai = Service.Begin_FRM_AudioDownload(1);
             Assert.Equal(new object[] { "file1.wav", 250000L }, new object[] { ai.FileName, (long)ai.FileSize });
-            Assert.Equal(audio, Pull(p => { var c = Service.Download_FRM_AudioChunk(1, p); return Tuple.Create(c.Data, c.EndOfFile); }));
+            Assert.Equal(audio, Pull(p => { var c = Service.Download_FRM_AudioChunk(1, (int)p); return Tuple.Create(c.Data, c.EndOfFile); }));
             Assert.Equal(Md5(audio), Service.End_FRM_AudioDownload(1));
 
             var di = Service.Begin_FRM_DocDownload(1);
             Assert.Equal(new object[] { "file1.doc", 250000L }, new object[] { di.FileName, di.FileSize });
-            Assert.Equal(doc, Pull(p => { var c = Service.Download_FRM_DocFileChunk(1, p); return Tuple.Create(c.Data, c.EndOfFile); }));
+            Assert.Equal(doc, Pull(p => { var c = Service.Download_FRM_DocFileChunk(1, (int)p); return Tuple.Create(c.Data, c.EndOfFile); }));
             Assert.Equal(Md5(doc), Service.End_FRM_DocFileDownload(1));
             Assert.Equal(1, Service.GetFRUpdate().Status);
         }
@@ -334,8 +316,8 @@ namespace SelmeLor.Tests
         {
             var flow = Flow(1, Hosp("North"), ClsConstClass.Finished, Now);
             byte[] audio = WriteFile(flow, "Audio", 204800), doc = WriteFile(flow, "Doc", 204800);
-            Assert.Equal(audio, Pull(p => { var c = Service.Download_FRM_AudioChunk(1, p); return Tuple.Create(c.Data, c.EndOfFile); }));
-            Assert.Equal(doc, Pull(p => { var c = Service.Download_FRM_DocFileChunk(1, p); return Tuple.Create(c.Data, c.EndOfFile); }));
+            Assert.Equal(audio, Pull(p => { var c = Service.Download_FRM_AudioChunk(1, (int)p); return Tuple.Create(c.Data, c.EndOfFile); }));
+            Assert.Equal(doc, Pull(p => { var c = Service.Download_FRM_DocFileChunk(1, (int)p); return Tuple.Create(c.Data, c.EndOfFile); }));
         }
 
         [Fact]

@@ -368,18 +368,6 @@ namespace SelmeLor.Tests
             return true;
         }
 
-        private static byte[] Pull(Func<long, Tuple<byte[], bool>> next)
-        {
-            List<byte> all = new List<byte>();
-            for (int i = 0; i < 10; i++)
-            {
-                Tuple<byte[], bool> chunk = next(all.Count);
-                all.AddRange(chunk.Item1);
-                if (chunk.Item2) return all.ToArray();
-            }
-            throw new InvalidOperationException("no end of file");
-        }
-
         private static User NewUser(int role, int? htMinutes = null, int theme = 0)
         {
             return Add(new User { Name = "user" + Guid.NewGuid().ToString("N").Substring(0, 6), Password = "pw", Role = role, HTMinutes = htMinutes, Theme = theme, Status = 0 });
@@ -408,11 +396,6 @@ namespace SelmeLor.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, data);
             return data;
-        }
-
-        private static string Md5(byte[] data)
-        {
-            using (MD5 md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLowerInvariant();
         }
     }
 }

@@ -35,18 +35,6 @@ namespace SelmeLor.Tests
         }
 
         /// <summary>Asks for chunks from the received length on until the service flags the end.</summary>
-        private static byte[] Fetch(Func<long, DownloadChunk> chunk)
-        {
-            var got = new List<byte>();
-            for (int i = 0; i < 10; i++)
-            {
-                DownloadChunk c = chunk(got.Count);
-                got.AddRange(c.Data);
-                if (c.EndOfFile) return got.ToArray();
-            }
-            throw new Exception("no end of file");
-        }
-
         private static T Row<T>(Func<WELDETECEntities, T> read)
         {
             using (var db = Db()) return read(db);
@@ -119,7 +107,7 @@ namespace SelmeLor.Tests
             Transcription t21 = Service.BeginFileDownload(21);
             Assert.Equal(250000, t21.FileSize);
             Assert.Equal("Pat", t21.PatientName);
-            Assert.Equal(doc, Fetch(pos => Service.DownloadFileChunk(21, pos)));
+            Assert.Equal(doc, Pull(pos => Service.DownloadFileChunk(21, pos)));
             Assert.Equal(hash.ToUpper(), Service.EndFileDownload(21));
 
             var task = Row(db => db.Tasks.Single(t => t.TaskID == 21));
@@ -231,7 +219,7 @@ namespace SelmeLor.Tests
 
             Transcription t = Service.Begin_FR_Doc_Download(61);
             Assert.Equal(("memo", 250000L, "05032024"), (t.FileName, t.FileSize, t.Folder));
-            Assert.Equal(doc, Fetch(pos => Service.Download_FR_Doc_FileChunk(61, pos)));
+            Assert.Equal(doc, Pull(pos => Service.Download_FR_Doc_FileChunk(61, pos)));
             Assert.Equal(hash, Service.End_FR_Doc_FileDownload(61));
             Assert.Equal("", Service.End_FR_Doc_FileDownload(61));
         }
@@ -245,7 +233,7 @@ namespace SelmeLor.Tests
 
             Transcription t = Service.Begin_FR_Audio_Download(71);
             Assert.Equal(("voice.wav", 250000L), (t.FileName, t.FileSize));
-            Assert.Equal(audio, Fetch(pos => Service.Download_FR_Audio_FileChunk(71, pos)));
+            Assert.Equal(audio, Pull(pos => Service.Download_FR_Audio_FileChunk(71, pos)));
             Assert.Equal(hash, Service.End_FR_Audio_FileDownload(71));
             Assert.True(Service.Download_FR_Audio_FileChunk(71, 0).EndOfFile);
         }
@@ -259,11 +247,11 @@ namespace SelmeLor.Tests
             Put("Audio", "even.wav", data);
 
             Service.BeginFileDownload(81);
-            Assert.Equal(data, Fetch(pos => Service.DownloadFileChunk(81, pos)));
+            Assert.Equal(data, Pull(pos => Service.DownloadFileChunk(81, pos)));
             Service.Begin_FR_Doc_Download(81);
-            Assert.Equal(data, Fetch(pos => Service.Download_FR_Doc_FileChunk(81, pos)));
+            Assert.Equal(data, Pull(pos => Service.Download_FR_Doc_FileChunk(81, pos)));
             Service.Begin_FR_Audio_Download(81);
-            Assert.Equal(data, Fetch(pos => Service.Download_FR_Audio_FileChunk(81, pos)));
+            Assert.Equal(data, Pull(pos => Service.Download_FR_Audio_FileChunk(81, pos)));
         }
 
         [Fact]

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
 using SelmeLor;
 using Xunit;
 
@@ -74,6 +76,31 @@ namespace SelmeLor.Tests
             byte[] b = new byte[n];
             new Random(n).NextBytes(b);
             return b;
+        }
+
+        /// <summary>
+        /// Calls a chunked download from position 0 until it flags the end (at most 10 calls).
+        /// </summary>
+        protected static byte[] Pull(Func<long, Tuple<byte[], bool>> next)
+        {
+            List<byte> all = new List<byte>();
+            for (int i = 0; i < 10; i++)
+            {
+                Tuple<byte[], bool> chunk = next(all.Count);
+                all.AddRange(chunk.Item1);
+                if (chunk.Item2) return all.ToArray();
+            }
+            throw new InvalidOperationException("no end of file");
+        }
+
+        protected static byte[] Pull(Func<long, DownloadChunk> next)
+        {
+            return Pull(p => { DownloadChunk c = next(p); return Tuple.Create(c.Data, c.EndOfFile); });
+        }
+
+        protected static string Md5(byte[] data)
+        {
+            using (MD5 md5 = MD5.Create()) return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLowerInvariant();
         }
 
         protected static WELDETECEntities Db()

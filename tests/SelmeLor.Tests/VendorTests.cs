@@ -58,26 +58,12 @@ namespace SelmeLor.Tests
 
         private byte[] DownloadAudio(int taskId)
         {
-            var got = new List<byte>();
-            for (int i = 0; i < 10; i++)
-            {
-                AudioChunk c = Service.Download_VD_Audio_Chunk(taskId, got.Count);
-                got.AddRange(c.Data);
-                if (c.EndOfFile) break;
-            }
-            return got.ToArray();
+            return Pull(p => { AudioChunk c = Service.Download_VD_Audio_Chunk(taskId, (int)p); return Tuple.Create(c.Data, c.EndOfFile); });
         }
 
         private byte[] DownloadDoc(long taskId)
         {
-            var got = new List<byte>();
-            for (int i = 0; i < 10; i++)
-            {
-                DownloadChunk c = Service.Download_VD_Doc_FileChunk(taskId, got.Count);
-                got.AddRange(c.Data);
-                if (c.EndOfFile) break;
-            }
-            return got.ToArray();
+            return Pull(p => Service.Download_VD_Doc_FileChunk(taskId, p));
         }
 
         // Uploads data in chunks, each sent with its end offset as FilePosition.
