@@ -80,10 +80,10 @@ namespace SelmeLor
                          where (x.Date>=DtStart && x.Date<=DtEnd)
                          select new { x.TaskID, x.Date, x.FileName, x.Duration,
                              x.DictatorInitials,x.PatientName,x.MRN,x.DOB,x.QCLC,x.WorkStatus }).ToList().Where
-                         (a=>(a.MRN.Contains(ObjSearch.MRN))
+                         (a=>((a.MRN ?? "").Contains(ObjSearch.MRN))
                          && a.FileName.Contains(ObjSearch.SearchKeyWord) &&
                          ((ObjSearch.Dictator == "0") ? true :
-                         (a.DictatorInitials.Contains(ObjSearch.Dictator))) &&
+                         ((a.DictatorInitials ?? "").Contains(ObjSearch.Dictator))) &&
                          CommonFunctions.IsDateBetween(CommonFunctions.ConvertStringToDateTime(ObjSearch.DateBOne),CommonFunctions.ConvertStringToDateTime(ObjSearch.DateBTwo),a.DOB) &&
                          ((a.Duration > ObjSearch.IntDurOne) && (a.Duration < ObjSearch.IntDurTwo))).ToList();
 

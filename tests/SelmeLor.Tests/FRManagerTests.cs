@@ -258,6 +258,11 @@ namespace SelmeLor.Tests
             Flow(1, h, ClsConstClass.ReadyFor_FR, Now, 100, dictator: "AB", dob: "15/06/1990");
             Flow(2, h, ClsConstClass.ReadyFor_FR, Now, 200, dictator: "CD", dob: "15/06/1970");
             Flow(3, h, ClsConstClass.ReadyFor_FR, Now, 300, dictator: "AB", dob: "");
+            // A fresh upload of today: its workflow row has no MRN, dictator or patient yet.
+            byte[] wav = Wav(1);
+            Service.BeginFileUpload(4, "C1", Now, "fresh.wav", wav.Length, "Cardio", h);
+            Service.UploadFileChunk(4, wav, 0);
+            Assert.True(Service.EndFileUpload(4, ClsConstClass.MD5SHA1(wav)));
             Func<Action<FRManagerSearch>, string> find = set =>
             {
                 var q = new FRManagerSearch { DateFrom = DateTime.Today, DateTo = DateTime.Today, MRN = "", SearchKeyWord = "", Dictator = "0", DateBOne = "", DateBTwo = "", IntDurOne = 0, IntDurTwo = 1000 };
@@ -265,7 +270,7 @@ namespace SelmeLor.Tests
                 return string.Join(",", Service.GetFRMSearch(q).Select(x => x.TaskID).OrderBy(x => x));
             };
 
-            Assert.Equal("1,2,3", find(q => { }));
+            Assert.Equal("1,2,3,4", find(q => { }));
             Assert.Equal("2", find(q => q.SearchKeyWord = "file2"));
             Assert.Equal("3", find(q => q.MRN = "M3"));
             Assert.Equal("1,3", find(q => q.Dictator = "AB"));
