@@ -508,7 +508,7 @@ namespace SelmeLor
 
 
                 DirectoryInfo dir = new DirectoryInfo(strFolderPath);
-                FileInfo[] TheFiles = dir.GetFiles(FileSearch + "*.*");
+                FileInfo[] TheFiles = dir.GetFiles(FileSearch + ".*");
 
 
                 string FilePath = "";
@@ -700,7 +700,7 @@ namespace SelmeLor
 
 
             DirectoryInfo dir = new DirectoryInfo(strFolderPath);
-            FileInfo[] TheFiles = dir.GetFiles(FileSearch + "*.*");
+            FileInfo[] TheFiles = dir.GetFiles(FileSearch + ".*");
 
 
             string FilePath = "";
@@ -842,7 +842,7 @@ namespace SelmeLor
 
 
             DirectoryInfo dir = new DirectoryInfo(strFolderPath);
-            FileInfo[] TheFiles = dir.GetFiles(FileSearch + "*.*");
+            FileInfo[] TheFiles = dir.GetFiles(FileSearch + ".*");
 
 
             string FilePath = "";

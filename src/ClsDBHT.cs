@@ -576,7 +576,7 @@ namespace SelmeLor
             if (i >= 0) filename = filename.Substring(0, i);
             #endregion
             DirectoryInfo dir = new DirectoryInfo(file_Path);
-            System.IO.FileInfo[] fileList = dir.GetFiles(filename + "*.*");
+            System.IO.FileInfo[] fileList = dir.GetFiles(filename + ".*");
             string fullFileName = "";
             string fileName1 = "";
             long fileSize = 0;

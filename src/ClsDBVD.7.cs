@@ -322,7 +322,7 @@ namespace SelmeLor
             filePath = Path.GetFileNameWithoutExtension(t.FileName);
 
             dir = new System.IO.DirectoryInfo(path);
-            files = dir.GetFiles(filePath + "*.*");
+            files = dir.GetFiles(filePath + ".*");
 
             file = ""; fileNM = ""; fileSize = 0;
             foreach (var fileInfo in files)

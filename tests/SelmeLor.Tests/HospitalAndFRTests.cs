@@ -255,6 +255,31 @@ namespace SelmeLor.Tests
         }
 
         [Fact]
+        public void DownloadsFindTheFileOfTheirOwnNameAndNotOneThatBeginsWithIt()
+        {
+            byte[] wav = Wav(1), doc = Bytes(300);
+            foreach (var (id, name, audio) in new[] { (85L, "note4.wav", wav), (86L, "note41.wav", Wav(2)) })
+            {
+                Service.BeginFileUpload(id, "C1", Day, name, audio.Length, "Cardio", 1);
+                Service.UploadFileChunk(id, audio, 0);
+                Assert.True(Service.EndFileUpload(id, ClsConstClass.MD5SHA1(audio)));
+            }
+            Put("Doc", "note4.doc", doc);
+            Put("Doc", "note41.doc", Bytes(400));
+
+            Service.BeginFileDownload(85);
+            Assert.Equal(doc, Pull(pos => Service.DownloadFileChunk(85, pos)));
+            Service.Begin_FR_Doc_Download(85);
+            Assert.Equal(doc, Pull(pos => Service.Download_FR_Doc_FileChunk(85, pos)));
+            Service.Begin_FR_Audio_Download(85);
+            Assert.Equal(wav, Pull(pos => Service.Download_FR_Audio_FileChunk(85, pos)));
+            Service.Begin_HT_Doc_Download(85);
+            Assert.Equal(doc, Pull(pos => Service.Download_HT_Doc_FileChunk(85, pos)));
+            Service.Begin_VD_Doc_Download(85);
+            Assert.Equal(doc, Pull(pos => Service.Download_VD_Doc_FileChunk(85, pos)));
+        }
+
+        [Fact]
         public void FRReviewerUploadsTheDocumentAndFinishesTheFile()
         {
             Service.AddFR("Anna", "pw");
