@@ -155,7 +155,7 @@ namespace SelmeLor
 
         public List<ClsTemplateFile> GetTemplateFileList(String Folder)
         {
-            String TemplatePath_ = ClsConstClass.Template_Path + Folder + "\\";
+            String TemplatePath_ = ClsConstClass.Template_Path + Folder + Path.DirectorySeparatorChar;
             if (!IsWithinFolder(TemplatePath_, ClsConstClass.Template_Path))
                 return new List<ClsTemplateFile>();
             string[] allfiles = System.IO.Directory.GetFiles(TemplatePath_, "*", System.IO.SearchOption.AllDirectories);

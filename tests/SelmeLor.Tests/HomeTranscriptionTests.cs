@@ -327,8 +327,7 @@ namespace SelmeLor.Tests
 
             Assert.Equal(new[] { "Cardio", "Neuro", "Neuro/Sub" }, Service.GetTemplateFolders().Select(x => x.TemplatePath).OrderBy(x => x));
             ClsTemplateFile file = Assert.Single(Service.GetTemplateFileList("Cardio"));
-            // The folder is joined with a backslash; under Mono the listed path keeps a '/' before the name.
-            Assert.Equal(new object[] { "Echo.doc", "Echo.doc", 250000L, Md5(echo) }, new object[] { file.TemplateName, file.TemplateLocalPath.TrimStart('/'), file.FileSize, file.HashCode });
+            Assert.Equal(new object[] { "Echo.doc", "Echo.doc", 250000L, Md5(echo) }, new object[] { file.TemplateName, file.TemplateLocalPath, file.FileSize, file.HashCode });
             Assert.Equal(new[] { "Cardio/Echo.doc", "Neuro/Sub/EEG.doc" }, Service.GetTemplateFileList_().Select(x => x.TemplateLocalPath).OrderBy(x => x));
 
             Assert.Equal(echo, DownloadTemplate(7, file));
