@@ -12,7 +12,7 @@ namespace SelmeLor
         public const int Active = 1;
 
         /// <summary>
-        /// Adds an active department to the hospital under the next free client number.
+        /// Adds an active department to the hospital under the next client number free in all hospitals.
         /// </summary>
         public bool Insert_department(int HospitalID, string Dept)
         {
@@ -20,7 +20,7 @@ namespace SelmeLor
             {
                 Hospital hospital = db.Hospitals.SingleOrDefault(x => x.HospitalID == HospitalID);
                 if (hospital == null) return false;
-                List<string> used = db.WELDETECPaths.Where(x => x.HospitalID == HospitalID).Select(x => x.ClientNumber).ToList();
+                List<string> used = db.WELDETECPaths.Select(x => x.ClientNumber).ToList();
                 int next = used.Count + 1;
                 while (used.Contains(next.ToString())) next++;
                 db.WELDETECPaths.Add(new WELDETECPath

@@ -202,20 +202,20 @@ namespace SelmeLor.Tests
         }
 
         [Fact]
-        public void ClientNumbersAreTheNextFreeOnesOfTheirOwnHospital()
+        public void ClientNumbersAreTheNextFreeOnesOfAllHospitals()
         {
             Add(new Hospital { HospitalID = 1, HospitalName = "City" });
             Add(new Hospital { HospitalID = 2, HospitalName = "Town" });
             Add(new WELDETECPath { HospitalID = 1, ClientNumber = "2", Department = "Old" });
-            Add(new WELDETECPath { HospitalID = 2, ClientNumber = "2", Department = "Other" });
+            Add(new WELDETECPath { HospitalID = 2, ClientNumber = "3", Department = "Other" });
 
             Assert.False(Service.Insert_department(9, "Nowhere"));
-            Assert.True(Service.Insert_department(1, "New"));           // "2" is taken: next is "3"
-            Assert.Equal(new[] { "2", "3" }, Service.GetClients(1).Select(x => x.ClientNumber).OrderBy(x => x));
+            Assert.True(Service.Insert_department(1, "New"));           // "3" is Town's: next is "4"
+            Assert.Equal(new[] { "2", "4" }, Service.GetClients(1).Select(x => x.ClientNumber).OrderBy(x => x));
             Assert.Empty(Service.GetClients(9));
 
             Assert.True(Service.RemoveClient(new List<RemoveList> { new RemoveList { HospitalID = 1, ClientNumber = "2" }, new RemoveList { HospitalID = 1, ClientNumber = "7" } }));
-            Assert.Equal(new[] { "3" }, Service.GetClients(1).Select(x => x.ClientNumber));
+            Assert.Equal(new[] { "4" }, Service.GetClients(1).Select(x => x.ClientNumber));
             Assert.Equal(new[] { "Other" }, Service.GetClients(2).Select(x => x.Department));
         }
 
