@@ -314,7 +314,7 @@ namespace SelmeLor
                     // The position is advanced before the end check below, so that check compares
                     // against the new position.
                     ClsConstClass.FilePosition_Download_FR_Audio += ClsConstClass.Default_ArraySize;
-                    if (byteArray.Length == ClsConstClass.FilePosition_Download_FR_Audio + ClsConstClass.Default_ArraySize)
+                    if (byteArray.Length == ClsConstClass.FilePosition_Download_FR_Audio)
                     {
                         ClsConstClass.status_Download_FR_Audio = true;
                     }
@@ -359,7 +359,7 @@ namespace SelmeLor
                     // The position is advanced before the end check below, so that check compares
                     // against the new position.
                     ClsConstClass.FilePosition_Download_FR_Doc += ClsConstClass.Default_ArraySize;
-                    if (byteArray.Length == ClsConstClass.FilePosition_Download_FR_Doc + ClsConstClass.Default_ArraySize)
+                    if (byteArray.Length == ClsConstClass.FilePosition_Download_FR_Doc)
                     {
                         ClsConstClass.status_Download_FR_Doc = true;
                     }
