@@ -284,7 +284,7 @@ namespace SelmeLor
                 }
                 else if (UserType == ClsConstClassVD.QA)
                 {
-                    if (x.MLS == UserID)
+                    if (c.MLS == UserID)
                     {
                         x.MLS = UserID;
                         x.MLSLC = Demo.LC;

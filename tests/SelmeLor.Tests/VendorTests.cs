@@ -374,7 +374,7 @@ namespace SelmeLor.Tests
 
         // 8. VD document upload
         [Fact]
-        public void MlsUploadSavesTheDocumentAndMovesTheFileToQa()
+        public void MlsUploadSavesTheDocumentAndMovesTheFileToQaAndAQaUserAtMlsKeepsBothStamps()
         {
             int ann = NewUser("ann", ClsConstClass.MLS);
             OutSourced f = NewFile("a.wav");
@@ -391,6 +391,13 @@ namespace SelmeLor.Tests
             InhouseWorkFlow w = Row(db => db.InhouseWorkFlows.Single());
             Assert.Equal(new object[] { ClsConstClass.ReadyFor_QA, ann, 12.5m, "Jane", "MRN9" }, new object[] { w.WorkStatus, w.MLS, w.MLSLC, w.PatientName, w.MRN });
             Assert.Empty(ClsConstClassVD.LstVDBuffer);
+
+            int qa = NewUser("qa", ClsConstClass.QA);
+            OutSourced g = NewFile("b.wav");
+            Allot(qa, g);
+            Assert.True(Upload(qa, g, Bytes(100), lc: 4m));
+            w = Row(db => db.InhouseWorkFlows.Single(x => x.TaskID == g.TaskID));
+            Assert.Equal(new object[] { ClsConstClass.ReadyFor_QC, qa, 4m, qa, 4m }, new object[] { w.WorkStatus, w.MLS, w.MLSLC, w.QA, w.QALC });
         }
 
         [Fact]
