@@ -1,5 +1,46 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace SelmeLor
 {
+    /// <summary>
+    /// The transfers in progress, shared by every service call: adding and removing take a lock,
+    /// and a reader walks a copy, so calls running at the same time never see the list change
+    /// under them.
+    /// </summary>
+    public class BufferList<T> : IEnumerable<T>
+    {
+        private readonly List<T> Items = new List<T>();
+
+        public void Add(T Item)
+        {
+            lock (Items) Items.Add(Item);
+        }
+
+        public bool Remove(T Item)
+        {
+            lock (Items) return Items.Remove(Item);
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            lock (Items) return Items.ToList().GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        public static implicit operator BufferList<T>(List<T> Items)
+        {
+            BufferList<T> List = new BufferList<T>();
+            foreach (T Item in Items) List.Add(Item);
+            return List;
+        }
+    }
+
     /// <summary>
     /// FR audio download in progress.
     /// </summary>

@@ -106,9 +106,9 @@ namespace SelmeLor
         public static long FilePosition_Download_HT_Doc = 0;
         public static bool status_Download_HT_Doc = true;
 
-        public static List<ClsFRABuffer> LstFRABuffer = new List<ClsFRABuffer>();
-        public static List<ClsFRDBuffer> LstFRDBuffer = new List<ClsFRDBuffer>();
-        public static List<ClsFRDDBuffer> LstFRDDBuffer = new List<ClsFRDDBuffer>();
+        public static BufferList<ClsFRABuffer> LstFRABuffer = new BufferList<ClsFRABuffer>();
+        public static BufferList<ClsFRDBuffer> LstFRDBuffer = new BufferList<ClsFRDBuffer>();
+        public static BufferList<ClsFRDDBuffer> LstFRDDBuffer = new BufferList<ClsFRDDBuffer>();
         #endregion
 
         #region Helpers
@@ -217,11 +217,11 @@ namespace SelmeLor
         public const int HomeTrans_CalledBack = 1;
         public const int HoneTrans_Over = 2;
 
-        public static List<ClsHTBuffer> LstHTBuffer = new List<ClsHTBuffer>();
-        public static List<ClsHTDocDownloadBuffer> LstDocBuffer = new List<ClsHTDocDownloadBuffer>();
-        public static List<ClsHTThemeImage> LstImgBuffer = new List<ClsHTThemeImage>();
-        public static List<ClsTemplateBuffer> LstTempBuffer = new List<ClsTemplateBuffer>();
-        public static List<ClsTemplateDownloadBuffer> LstTemplateBuffer = new List<ClsTemplateDownloadBuffer>();
+        public static BufferList<ClsHTBuffer> LstHTBuffer = new BufferList<ClsHTBuffer>();
+        public static BufferList<ClsHTDocDownloadBuffer> LstDocBuffer = new BufferList<ClsHTDocDownloadBuffer>();
+        public static BufferList<ClsHTThemeImage> LstImgBuffer = new BufferList<ClsHTThemeImage>();
+        public static BufferList<ClsTemplateBuffer> LstTempBuffer = new BufferList<ClsTemplateBuffer>();
+        public static BufferList<ClsTemplateDownloadBuffer> LstTemplateBuffer = new BufferList<ClsTemplateDownloadBuffer>();
 
         public static byte[] Combine(byte[] First, byte[] Second)
         {
@@ -290,8 +290,8 @@ namespace SelmeLor
         public const int OutTrans_CalledBack = Inactive;
         public const int OutTrans_Over = 2;
 
-        public static List<ClsVDBuffer> LstVDBuffer = new List<ClsVDBuffer>();
-        public static List<ClsVDDocDownloadBuffer> LstDocBuffer = new List<ClsVDDocDownloadBuffer>();
+        public static BufferList<ClsVDBuffer> LstVDBuffer = new BufferList<ClsVDBuffer>();
+        public static BufferList<ClsVDDocDownloadBuffer> LstDocBuffer = new BufferList<ClsVDDocDownloadBuffer>();
 
         public static byte[] Combine(byte[] First, byte[] Second)
         {

@@ -14,8 +14,8 @@ namespace SelmeLor.Tests
 
         public VendorTests()
         {
-            ClsConstClassVD.LstVDBuffer.Clear();
-            ClsConstClassVD.LstDocBuffer.Clear();
+            ClsConstClassVD.LstVDBuffer = new BufferList<ClsVDBuffer>();
+            ClsConstClassVD.LstDocBuffer = new BufferList<ClsVDDocDownloadBuffer>();
         }
 
         private static int NewUser(string name, int role, int vendor = V, int status = 0)
