@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +40,18 @@ namespace SelmeLor
             foreach (T Item in Items) List.Add(Item);
             return List;
         }
+    }
+
+    /// <summary>
+    /// Hospital audio upload in progress.
+    /// </summary>
+    public class ClsUploadBuffer
+    {
+        public long TaskID { get; set; }
+        public int HospitalID { get; set; }
+        public DateTime Date { get; set; }
+        public long FilePosition { get; set; }
+        public byte[] Data { get; set; }
     }
 
     /// <summary>

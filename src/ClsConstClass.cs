@@ -83,12 +83,7 @@ namespace SelmeLor
         public const int Default_ArraySize = 102400;
 
         #region Hospital upload and download session
-        public static int HospitalID = 0;
-        public static long TaskID_Upload = 0;
-        public static byte[] File_Upload = new byte[0];
-        public static long FilePosition_Upload = 0;
-        public static string FileName_Upload = "";
-        public static DateTime Date_upload = DateTime.Now;
+        public static BufferList<ClsUploadBuffer> LstUploadBuffer = new BufferList<ClsUploadBuffer>();
 
         public static long TaskID_Download = 0;
         public static string filename_Download = "";

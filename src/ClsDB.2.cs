@@ -185,17 +185,9 @@ namespace SelmeLor
 
             {
 
-                ClsConstClass.HospitalID = 0;
+                ClsConstClass.LstUploadBuffer.Remove(ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TaskID_).FirstOrDefault());
 
-                ClsConstClass.TaskID_Upload = 0;
-
-                ClsConstClass.File_Upload = new byte[0];
-
-                ClsConstClass.FilePosition_Upload = 0;
-
-                ClsConstClass.FileName_Upload = fileName;
-
-                ClsConstClass.Date_upload = Date_;
+                ClsUploadBuffer Upload = new ClsUploadBuffer { TaskID = TaskID_, HospitalID = HospitalId, Date = Date_, FilePosition = 0, Data = new byte[0] };
 
 
 
@@ -225,9 +217,7 @@ namespace SelmeLor
 
                             entities.SaveChanges();
 
-                            ClsConstClass.TaskID_Upload = TaskID_;
-
-                            ClsConstClass.HospitalID = HospitalId;
+                            ClsConstClass.LstUploadBuffer.Add(Upload);
 
                             return taskDetails.TaskID;
 
@@ -244,8 +234,6 @@ namespace SelmeLor
                     }
 
 
-
-                    ClsConstClass.HospitalID = HospitalId;
 
                     Task newTask = new Task
 
@@ -287,9 +275,7 @@ namespace SelmeLor
 
                         entities.SaveChanges();
 
-                        ClsConstClass.TaskID_Upload = TaskID_;
-
-                        ClsConstClass.HospitalID = HospitalId;
+                        ClsConstClass.LstUploadBuffer.Add(Upload);
 
                         return TaskID_;
 
@@ -327,10 +313,11 @@ namespace SelmeLor
             try
             {
 
-                if (ClsConstClass.TaskID_Upload == TaskId && ClsConstClass.FilePosition_Upload == filePosition)
+                ClsUploadBuffer Upload = ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TaskId).FirstOrDefault();
+                if (Upload != null && Upload.FilePosition == filePosition)
                 {
-                    ClsConstClass.File_Upload = ClsConstClass.Combine(ClsConstClass.File_Upload, data);
-                    ClsConstClass.FilePosition_Upload = ClsConstClass.File_Upload.Length;
+                    Upload.Data = ClsConstClass.Combine(Upload.Data, data);
+                    Upload.FilePosition = Upload.Data.Length;
                     return true;
                 }
                 else
@@ -370,7 +357,7 @@ namespace SelmeLor
 
                 if (!Directory.Exists(filepath)) Directory.CreateDirectory(filepath);
 
-                File.WriteAllBytes(fullFilePath, ClsConstClass.File_Upload);
+                File.WriteAllBytes(fullFilePath, ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TasID).FirstOrDefault().Data);
 
                 string CalMd5 = ClsConstClass.CalculateMD5(fullFilePath);
 
@@ -394,6 +381,10 @@ namespace SelmeLor
             {
                 Enter_Log("Err", DateTime.Now.ToString() + " : End file upload failed for file with TaskID :" + TasID.ToString() + " [MESSAGE:] " + EX.Message);
                 return false;
+            }
+            finally
+            {
+                ClsConstClass.LstUploadBuffer.Remove(ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TasID).FirstOrDefault());
             }
         }
 
@@ -434,7 +425,9 @@ namespace SelmeLor
 
             WELDETECEntities entities = new WELDETECEntities();
 
-            InhouseWorkFlow objDownload = new InhouseWorkFlow { TaskID = TaskID, HospitalID = ClsConstClass.HospitalID, Date = ClsConstClass.Date_upload, FileName = FileName, Duration = ObjAudioDuration.Get_Duration(Folder, FileName), Folder = Folder, ClientNumber = ClientNo, MLS = 0, MLSLC = 0, MLSAccuracy = 0, MLSDate = DateTime.Today, QA = 0, QALC = 0, QAAccuracy = 0, QADate = DateTime.Today, QC = 0, QCLC = 0, QCAccuracy = 0, QCDate = DateTime.Today, QC2 = 0, QC2LC = 0, QC2Date = DateTime.Today, FR = 0, FRLC = 0, FRDate = DateTime.Today, Comments = "", Inuse = 0, Allotted = 0, WorkStatus = 1, Priority = 0, AutoSaved = 0, AutoSavedUser = 0, HomeTrans = 0, OutSourced = 0, Vendor = 0, Status = 1 };
+            ClsUploadBuffer Upload = ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TaskID).FirstOrDefault();
+
+            InhouseWorkFlow objDownload = new InhouseWorkFlow { TaskID = TaskID, HospitalID = Upload.HospitalID, Date = Upload.Date, FileName = FileName, Duration = ObjAudioDuration.Get_Duration(Folder, FileName), Folder = Folder, ClientNumber = ClientNo, MLS = 0, MLSLC = 0, MLSAccuracy = 0, MLSDate = DateTime.Today, QA = 0, QALC = 0, QAAccuracy = 0, QADate = DateTime.Today, QC = 0, QCLC = 0, QCAccuracy = 0, QCDate = DateTime.Today, QC2 = 0, QC2LC = 0, QC2Date = DateTime.Today, FR = 0, FRLC = 0, FRDate = DateTime.Today, Comments = "", Inuse = 0, Allotted = 0, WorkStatus = 1, Priority = 0, AutoSaved = 0, AutoSavedUser = 0, HomeTrans = 0, OutSourced = 0, Vendor = 0, Status = 1 };
 
             entities.InhouseWorkFlows.Add(objDownload);
 

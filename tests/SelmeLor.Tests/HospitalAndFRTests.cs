@@ -60,6 +60,21 @@ namespace SelmeLor.Tests
         }
 
         [Fact]
+        public void TwoHospitalsUploadingAtOnceEachLandTheirOwnFile()
+        {
+            byte[] a = Wav(1), b = Wav(2);
+            Assert.Equal(31, Service.BeginFileUpload(31, "C1", Day, "a.wav", a.Length, "Cardio", 1));
+            Assert.Equal(32, Service.BeginFileUpload(32, "C2", Day, "b.wav", b.Length, "Ortho", 2));
+            Assert.True(Service.UploadFileChunk(31, a, 0));
+            Assert.True(Service.UploadFileChunk(32, b, 0));
+            Assert.True(Service.EndFileUpload(31, ClsConstClass.MD5SHA1(a)));
+            Assert.True(Service.EndFileUpload(32, ClsConstClass.MD5SHA1(b)));
+
+            Assert.Equal(b, File.ReadAllBytes(DayFolder + "Audio/b.wav"));
+            Assert.Equal(new int?[] { 1, 2 }, Row(db => db.InhouseWorkFlows.OrderBy(f => f.TaskID).Select(f => f.HospitalID).ToList()));
+        }
+
+        [Fact]
         public void UploadRefusesBadHashStrayChunksRepeatsAndRetriesPastThree()
         {
             byte[] wav = Wav(1);
