@@ -365,8 +365,8 @@ namespace SelmeLor
 
                 if (CalMd5 == hashSum && FileSize == Size)
                 {
+                    if (!Fill_InhouseData(Filename, TasID, Date_, Client_No_)) return false;
                     CompleteUploadTask(TasID);
-                    Fill_InhouseData(Filename, TasID, Date_, Client_No_);
                     return true;
                 }
                 else
@@ -441,9 +441,11 @@ namespace SelmeLor
 
             }
 
-            catch
+            catch (Exception EX)
 
             {
+
+                Enter_Log("Err", DateTime.Now.ToString() + " : End file upload failed to queue the file with TaskID :" + TaskID.ToString() + " [MESSAGE:] " + EX.Message);
 
                 return false;
 

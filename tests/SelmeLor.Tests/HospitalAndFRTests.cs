@@ -75,6 +75,23 @@ namespace SelmeLor.Tests
         }
 
         [Fact]
+        public void UploadWhoseWorkflowRowCannotBeWrittenFailsAndCanBeSentAgain()
+        {
+            byte[] wav = Wav(1);
+            Sql("CREATE TRIGGER NoFlow BEFORE INSERT ON InhouseWorkFlows BEGIN SELECT RAISE(ABORT, 'locked'); END");
+            Service.BeginFileUpload(33, "C1", Day, "a.wav", wav.Length, "Cardio", 1);
+            Service.UploadFileChunk(33, wav, 0);
+            Assert.False(Service.EndFileUpload(33, ClsConstClass.MD5SHA1(wav)));
+            Assert.Contains("TaskID :33", File.ReadAllText(ClsConstClass.LogPath + "Err.txt"));
+
+            Sql("DROP TRIGGER NoFlow");
+            Assert.Equal(33, Service.BeginFileUpload(33, "C1", Day, "a.wav", wav.Length, "Cardio", 1));
+            Service.UploadFileChunk(33, wav, 0);
+            Assert.True(Service.EndFileUpload(33, ClsConstClass.MD5SHA1(wav)));
+            Assert.Equal(1, Row(db => db.InhouseWorkFlows.Count(f => f.TaskID == 33)));
+        }
+
+        [Fact]
         public void UploadRefusesBadHashStrayChunksRepeatsAndRetriesPastThree()
         {
             byte[] wav = Wav(1);

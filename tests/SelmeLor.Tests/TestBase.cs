@@ -39,10 +39,18 @@ namespace SelmeLor.Tests
             if (Directory.Exists(Root)) Directory.Delete(Root, true);
             foreach (string folder in Folders)
                 Directory.CreateDirectory(folder);
+            Sql(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql")));
+        }
+
+        /// <summary>
+        /// Runs SQL on the test database, as another program sharing it would.
+        /// </summary>
+        protected static void Sql(string Text)
+        {
             using (SQLiteConnection con = new SQLiteConnection(ConnectionString))
             {
                 con.Open();
-                using (SQLiteCommand cmd = new SQLiteCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql")), con))
+                using (SQLiteCommand cmd = new SQLiteCommand(Text, con))
                     cmd.ExecuteNonQuery();
             }
         }
