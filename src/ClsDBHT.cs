@@ -51,7 +51,7 @@ namespace SelmeLor
         public List<HTTask> GetHTFilesQC2(int UserID)
         {
             WELDETECEntities db = new WELDETECEntities();
-            var list = db.InhouseWorkFlows.Where(a => a.WorkStatus == ClsConstClassHT.ReadyFor_QC2 && a.HomeTrans == ClsConstClassHT.HomeTrans_Active).OrderBy(c => Guid.NewGuid()).Take(100).ToList().Select(a => new
+            var list = db.InhouseWorkFlows.Where(a => a.WorkStatus == ClsConstClassHT.ReadyFor_QC2 && (a.HomeTrans == ClsConstClassHT.HomeTransFile_False || a.QC2 == UserID)).OrderBy(c => Guid.NewGuid()).Take(100).ToList().Select(a => new
             {
                 InhouseID = a.InHouseID,
                 TaskID = a.TaskID.Value,
@@ -69,7 +69,7 @@ namespace SelmeLor
                     InhouseWorkFlow b = db.InhouseWorkFlows.Where(x => x.InHouseID == item.InhouseID).SingleOrDefault();
                     if (b != null)
                     {
-                        b.HomeTrans = ClsConstClassHT.HomeTrans_Active;
+                        b.HomeTrans = ClsConstClassHT.HomeTransFile_True;
                         b.QC2 = UserID;
                     }
                     db.SaveChanges();

@@ -68,13 +68,16 @@ namespace SelmeLor.Tests
         [Fact]
         public void QC2ListTakesReadyForQC2FilesAndTheQC2UploadFinishesThemWithAnAuditOfTheQC()
         {
-            User qc2 = NewUser(ClsConstClass.QC2), qc = NewUser(ClsConstClass.QC);
+            User qc2 = NewUser(ClsConstClass.QC2), qc = NewUser(ClsConstClass.QC), other = NewUser(ClsConstClass.QC2);
             NewFile(1, ClsConstClass.ReadyFor_QC2, qc: qc.ID);
             NewFile(2, ClsConstClass.ReadyFor_QC);
 
             HTTask task = Assert.Single(Service.GetHTTasksQC2(qc2.ID));
             Assert.Equal(-1, task.HTID);
             Assert.Equal(1, task.TaskID);
+            // The list claims its files: another QC2 user does not get them, their taker still does.
+            Assert.Empty(Service.GetHTTasksQC2(other.ID));
+            Assert.Equal(1, Assert.Single(Service.GetHTTasksQC2(qc2.ID)).TaskID);
 
             byte[] doc = Bytes(5000);
             Assert.True(Upload(qc2.ID, 1, doc, new Acc { FinishedStatus = 0, Accuracy = 99.5m }));
