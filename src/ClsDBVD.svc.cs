@@ -134,7 +134,7 @@ namespace SelmeLor
                     {
                         if (SourceWork == ClsConstClassVD.ReadyFor_MLS || SourceWork == ClsConstClassVD.ReadyFor_QA)
                         {
-                            if (FileWork == ClsConstClassVD.ReadyFor_MLS || SourceWork == ClsConstClassVD.ReadyFor_QA)
+                            if (FileWork == ClsConstClassVD.ReadyFor_MLS || FileWork == ClsConstClassVD.ReadyFor_QA)
                                 FileStatus = true;
                             else
                                 FileStatus = false;

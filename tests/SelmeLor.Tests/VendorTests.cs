@@ -428,6 +428,11 @@ namespace SelmeLor.Tests
             Assert.False(Service.Begin_VD_Doc_Upload(bob, task));
             Assert.False(Service.Begin_VD_Doc_Upload(ann, (int)atQc.TaskID));
             Assert.False(Service.Begin_VD_Doc_Upload(ann, 999));
+            int qa = NewUser("qa", ClsConstClass.QA);
+            OutSourced movedOn = NewFile("c.wav", ClsConstClass.ReadyFor_QA);
+            Allot(qa, movedOn);
+            using (var db = Db()) { db.OutSourceds.Single(x => x.OSID == movedOn.OSID).WorkStatus = ClsConstClass.ReadyFor_QC; db.SaveChanges(); }
+            Assert.False(Service.Begin_VD_Doc_Upload(qa, (int)movedOn.TaskID));
 
             Assert.True(Service.Begin_VD_Doc_Upload(ann, task));
             Assert.True(Service.Upload_VD_Doc_Chunk(task, Bytes(10), 10));
