@@ -142,13 +142,14 @@ namespace SelmeLor
                         b.FR = user;
                         b.FRDate = DateTime.Today;
                         b.Allotted = ClsConstClass.Alloted;
-                        db.SaveChanges();
                     }
                 }
+                db.SaveChanges();
                 return true;
             }
-            catch
+            catch (Exception EX)
             {
+                Enter_Log("Err", DateTime.Now.ToString() + " : FR allotment failed for user :" + user.ToString() + " [MESSAGE:] " + EX.Message);
                 return false;
             }
         }

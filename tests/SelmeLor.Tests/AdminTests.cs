@@ -339,6 +339,13 @@ namespace SelmeLor.Tests
 
             Flow(1, 1, "102", ClsConstClass.ReadyFor_FR, null);  // a second file of task 1: SingleOrDefault throws
             Assert.False(DB.Update_Alloted(new[] { new TaskList { TaskID = 1 } }, 7));
+
+            // A batch whose last file cannot be saved allots none of its files.
+            Flow(2, 1, "101", ClsConstClass.ReadyFor_FR, 0);
+            Flow(3, 1, "101", ClsConstClass.ReadyFor_FR, 0);
+            Sql("CREATE TRIGGER NoList BEFORE INSERT ON FRFileLists WHEN NEW.TaskID = 3 BEGIN SELECT RAISE(ABORT, 'locked'); END");
+            Assert.False(DB.Update_Alloted(new[] { new TaskList { TaskID = 2 }, new TaskList { TaskID = 3 } }, 8));
+            using (var db = Db()) Assert.Equal(new int?[] { 0, 0 }, db.InhouseWorkFlows.Where(x => x.TaskID > 1).Select(x => x.Allotted).ToArray());
         }
     }
 }
