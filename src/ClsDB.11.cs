@@ -84,7 +84,7 @@ namespace SelmeLor
                             PatientName = a.PatientName,
                             MRN = a.MRN,
                             DOB = (object)a.DOB != null ? a.DOB : "",
-                            LC = (long)a.QCLC,
+                            LC = (long)a.QCLC.GetValueOrDefault(),
                             WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS" :
                                          a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA" :
                                          a.WorkStatus == ClsConstClass.ReadyFor_QC ? "QC" :
@@ -189,7 +189,7 @@ namespace SelmeLor
                           PatientName = a.PatientName,
                           MRN = a.MRN,
                           DOB = (object)a.DOB != null ? a.DOB : "",
-                          LC = (long)a.QCLC,
+                          LC = (long)a.QCLC.GetValueOrDefault(),
                           WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS" :
                                        a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA" :
                                        a.WorkStatus == ClsConstClass.ReadyFor_QC ? "QC" :
@@ -201,7 +201,7 @@ namespace SelmeLor
                         .ToList();
                         // In this branch SLNO is assigned after the Union, so the numbering runs
                         // across both parts together without a gap. Date is formatted as
-                        // dd/MM/yyyy for display. A null Date, TaskID or QCLC throws on the cast,
+                        // dd/MM/yyyy for display. A null Date or TaskID throws on the cast,
                         // and the catch then turns that into an empty list.
                         return Result;
                     }

@@ -323,8 +323,9 @@ namespace SelmeLor
                 }).ToList();
 
             // SLNO runs 1, 2, 3 and so on in the order the database returned the rows. No OrderBy
-            // is applied, so that order is not fixed. TaskID, Date and QCLC are unwrapped with
-            // .Value, which throws when any of them is null. The shown Date is DateCreated, while
+            // is applied, so that order is not fixed. TaskID and Date are unwrapped with .Value,
+            // which throws when either is null; a QCLC not yet set (before QC) shows as 0. The
+            // shown Date is DateCreated, while
             // the range filter uses EnteredDate. In "dd/MM/yyyy", the "/" is replaced by the
             // current culture's date separator. A null Duration becomes an empty string, and a
             // null DOB is also turned into an empty string. Any status not in the chain is shown
@@ -342,7 +343,7 @@ namespace SelmeLor
                 PatientName = a.PatientName,
                 MRN = a.MRN,
                 DOB = a.DOB != null ? a.DOB : "",
-                LC = (long)a.QCLC.Value,
+                LC = (long)a.QCLC.GetValueOrDefault(),
                 WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS"
                     : a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA"
                     : a.WorkStatus == ClsConstClass.ReadyFor_QC ? "QC"

@@ -78,7 +78,7 @@ namespace SelmeLor
                     Dictator= x.DictatorInitials_,
                     PatientName= x.PatientName_,
                     MRN= x.MRN_,
-                    LC= (long)x.LC.Value,
+                    LC= (long)x.LC.GetValueOrDefault(),
                     WorkStatus= x.Worksatus_
                 })
                 .ToList();

@@ -48,7 +48,7 @@ namespace SelmeLor
                               Dictator = a.DictatorInitials,
                               PatientName = a.PatientName,
                               MRN = a.MRN,
-                              LC = (long)a.QCLC.Value,
+                              LC = (long)a.QCLC.GetValueOrDefault(),
                               DOB = (a.DOB != null) ? a.DOB : "",
                               WorkStatus =((a.WorkStatus==ClsConstClass.ReadyFor_MLS)?"MLS" :
                               (a.WorkStatus == ClsConstClass.ReadyFor_QA)?"QA":
@@ -101,7 +101,7 @@ namespace SelmeLor
                               PatientName =a.PatientName,
                               MRN = a.MRN,
                               DOB= (a.DOB != null) ? a.DOB : "",
-                              LC = (long)a.QCLC.Value,
+                              LC = (long)a.QCLC.GetValueOrDefault(),
                               WorkStatus = ((a.WorkStatus == ClsConstClass.ReadyFor_MLS) ? "MLS" :
                               (a.WorkStatus == ClsConstClass.ReadyFor_QA) ? "QA" :
                               (a.WorkStatus == ClsConstClass.ReadyFor_QC) ? "QC" :

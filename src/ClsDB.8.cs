@@ -67,7 +67,7 @@ namespace SelmeLor
                         Duration_int = a.Duration.Value,
                         Duration = String.Format("{0:D1}h:{1:D2}m:{2:D2}s", TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).Hours,
                                                 TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).Minutes, TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).Seconds),
-                        LC = a.QCLC.Value,
+                        LC = a.QCLC.GetValueOrDefault(),
                     }).ToList();
                 return Rpt;
             }
@@ -89,7 +89,7 @@ namespace SelmeLor
                         Duration_int = a.Duration.Value,
                         Duration = String.Format("{0:D1}h:{1:D2}m:{2:D2}s", TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).Hours,
                                                 TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).Minutes, TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).Seconds),
-                        LC = a.QCLC.Value,
+                        LC = a.QCLC.GetValueOrDefault(),
                     }).ToList();
                 return Rpt;
             }

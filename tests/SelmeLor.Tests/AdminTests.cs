@@ -313,6 +313,25 @@ namespace SelmeLor.Tests
         }
 
         [Fact]
+        public void ReportsOfEveryStageListFilesNotYetAtQCWithLineCountZero()
+        {
+            Hospitals();
+            Flow(1, 1, "101", ClsConstClass.ReadyFor_MLS, 0, lc: null);
+            Flow(2, 1, "101", ClsConstClass.ReadyFor_QA, 0, lc: null);
+            var search = new FRManagerSearch { DateFrom = Today, DateTo = Today, MRN = "", SearchKeyWord = "", Dictator = "0", DateBOne = "", DateBTwo = "", IntDurOne = 0, IntDurTwo = 9999 };
+
+            Assert.All(new[]
+            {
+                DB.GetFRCompleteReport(Today, Today).Select(x => x.LC),
+                Service.GetFRMFileStatusReport(Today, Today, 0, 0).Select(x => x.LC),
+                Service.GetFRMSearch(search).Select(x => x.LC),
+                Service.GetFRMInvoice(Today, Today, 0).Select(x => (long)x.LC),
+                DB.GetFRMDashboardReport(DateTime.Today, DateTime.Today.AddDays(1)).Select(x => x.LC),
+                Service.GetSummaryDepartment(Today, Today, 1, 1, "101").Concat(Service.GetSummaryDepartment(Today, Today, 2, 1, "101")).Select(x => x.LC)
+            }, lcs => Assert.Equal(new long[] { 0, 0 }, lcs));
+        }
+
+        [Fact]
         public void UserLoginGivesTheIdOnlyForTheRightPassword()
         {
             var user = Add(new User { Name = "Anna", Password = "pw", Role = ClsConstClass.FR, Status = 0 });
