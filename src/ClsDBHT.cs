@@ -299,7 +299,7 @@ namespace SelmeLor
             if (Role != ClsConstClass.QC2)
             {
                 HomeTran HT = db.HomeTrans.Where(x => x.TaskID == TaskID && x.Status == ClsConstClassHT.HomeTrans_Allotted && x.Active == ClsConstClassHT.HomeTrans_Active).FirstOrDefault();
-                if (UserID == HT.UserID)
+                if (HT != null && UserID == HT.UserID)
                 {
                     Task objTask = db.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
                     if (objTask != null)
@@ -411,7 +411,7 @@ namespace SelmeLor
         public void Insert_FileError(int TaskID)
         {
             WELDETECEntities db = new WELDETECEntities();
-            HomeTran ht = db.HomeTrans.SingleOrDefault(b => b.TaskID == TaskID);
+            HomeTran ht = db.HomeTrans.SingleOrDefault(b => b.TaskID == TaskID && b.Active == ClsConstClassHT.HomeTrans_Active);
             if (ht != null)
             {
                 ht.Status = ClsConstClassHT.HoneTrans_Error;

@@ -126,7 +126,7 @@ namespace SelmeLor
             int role = db.Users.Where(x => x.ID == UserID).Select(p => p.Role).FirstOrDefault().ToInt();
             OutTran outTran = db.OutTrans.Where(x => x.TaskID == TaskID && x.Status == ClsConstClassVD.OutTrans_Allotted && x.Active == ClsConstClassVD.OutTrans_Active).FirstOrDefault();
 
-            if (UserID == outTran.UserID)
+            if (outTran != null && UserID == outTran.UserID)
             {
                 Task ta = db.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
                 if (ta != null)
@@ -220,7 +220,7 @@ namespace SelmeLor
         public void Insert_FileError(int TaskID)
         {
             WELDETECEntities db = new WELDETECEntities();
-            OutTran ot = db.OutTrans.SingleOrDefault(b => b.TaskID == TaskID);
+            OutTran ot = db.OutTrans.SingleOrDefault(b => b.TaskID == TaskID && b.Active == ClsConstClassVD.OutTrans_Active);
 
             if (ot != null)
             {

@@ -112,6 +112,8 @@ namespace SelmeLor.Tests
         {
             User mls = NewUser(ClsConstClass.MLS), other = NewUser(ClsConstClass.MLS), qc2 = NewUser(ClsConstClass.QC2);
             NewFile(1, ClsConstClass.ReadyFor_MLS);
+            Assert.Equal("ERROR", Service.BeginAudioDownload(1, mls.ID).FileName);
+            Allot(1, other.ID, active: ClsConstClassHT.HomeTrans_CalledBack);
             Allot(1, mls.ID);
 
             Assert.Equal("ERROR", Service.BeginAudioDownload(1, other.ID).FileName);
@@ -120,7 +122,7 @@ namespace SelmeLor.Tests
             Assert.True(chunk.EndOfFile);
             Assert.Empty(chunk.Data);
             Assert.Equal("", Service.EndAudioDownload(1));
-            using (var db = Db()) Assert.Equal(ClsConstClassHT.HoneTrans_Error, db.HomeTrans.Single().Status);
+            using (var db = Db()) Assert.Equal(ClsConstClassHT.HoneTrans_Error, db.HomeTrans.Single(x => x.UserID == mls.ID).Status);
         }
 
         // ---------- 3. HT document download ----------

@@ -318,13 +318,16 @@ namespace SelmeLor.Tests
         {
             int ann = NewUser("ann", ClsConstClass.MLS), bob = NewUser("bob", ClsConstClass.MLS);
             OutSourced f = NewFile("a.wav");
-            Allot(ann, f);
             int task = (int)f.TaskID;
+            Assert.Equal("ERROR", Service.Begin_VD_Audio_Download(task, ann).FileName);
+            Allot(ann, f);
+            TakeBack(f);
+            Allot(ann, f);
             Assert.Equal("ERROR", Service.Begin_VD_Audio_Download(task, bob).FileName);
             AudioChunk c = Service.Download_VD_Audio_Chunk(task, 0);
             Assert.True(c.EndOfFile);
             Assert.Empty(c.Data);
-            Assert.Equal(ClsConstClassVD.OutTrans_Error, Row(db => db.OutTrans.Single()).Status);
+            Assert.Equal(ClsConstClassVD.OutTrans_Error, Row(db => db.OutTrans.Single(x => x.Active == ClsConstClassVD.OutTrans_Active)).Status);
             Assert.Equal("", Service.End_VD_Audio_Download(task));
         }
 
