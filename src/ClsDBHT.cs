@@ -840,6 +840,7 @@ namespace SelmeLor
                     FileStatus = Get_FileStatus(TaskId, UserID);
                     if (UserID == HT.UserID && FileStatus == true)
                     {
+                        ClsConstClassHT.LstHTBuffer.Remove(ClsConstClassHT.LstHTBuffer.Where(x => x.TaskID == TaskId).FirstOrDefault());
                         ClsConstClassHT.LstHTBuffer.Add(new ClsHTBuffer { Position = 0, Buffer = new byte[0], TaskID = TaskId, UserID = UserID });
                         return true;
                     }
@@ -863,6 +864,7 @@ namespace SelmeLor
                     FileStatus = Get_FileStatus(TaskId, UserID);
                     if (UserID == inhous.QC2 && FileStatus == true)
                     {
+                        ClsConstClassHT.LstHTBuffer.Remove(ClsConstClassHT.LstHTBuffer.Where(x => x.TaskID == TaskId).FirstOrDefault());
                         ClsConstClassHT.LstHTBuffer.Add(new ClsHTBuffer { Position = 0, Buffer = new byte[0], TaskID = TaskId, UserID = UserID });
                         return true;
                     }

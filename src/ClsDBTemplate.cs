@@ -19,6 +19,7 @@ namespace SelmeLor
             int Role = Extensions.ToInt(db.Users.Where(x => x.ID == UserID).Select(p => p.Role).FirstOrDefault());
             if (Role == ClsConstClass.FRMANAGER)
             {
+                ClsConstClassHT.LstTempBuffer.Remove(ClsConstClassHT.LstTempBuffer.Where(x => x.UserID == UserID).FirstOrDefault());
                 ClsConstClassHT.LstTempBuffer.Add(new ClsTemplateBuffer() { Position = 0, Buffer = new byte[0], UserID = UserID });
                 return true;
             }

@@ -98,6 +98,7 @@ namespace SelmeLor
                 var StCheck = Get_FileStatus(TaskId, UserID);
                 if (TransAllotted.UserID == UserID && StCheck == true)
                 {
+                    ClsConstClassVD.LstVDBuffer.Remove(ClsConstClassVD.LstVDBuffer.Where(x => x.TaskID == TaskId).FirstOrDefault());
                     ClsConstClassVD.LstVDBuffer.Add(new ClsVDBuffer() { Position = 0, Buffer = new byte[0], TaskID = TaskId, UserID = UserID });
                     return true;
                 }

@@ -163,6 +163,8 @@ namespace SelmeLor.Tests
             NewFile(1, ClsConstClass.ReadyFor_MLS);
             Allot(1, mls.ID);
             byte[] doc = Bytes(250000);
+            Assert.True(Service.BeginDocUpload(mls.ID, 1));
+            Assert.True(Service.UploadDocChunk(1, Bytes(10), 10));  // left unfinished, then begun again
 
             Assert.True(Upload(mls.ID, 1, doc, new Acc()));
 
@@ -291,6 +293,8 @@ namespace SelmeLor.Tests
         {
             User manager = NewUser(ClsConstClass.FRMANAGER);
             byte[] doc = Bytes(250000);
+            Assert.True(Service.BeginTemplateUpload(manager.ID));
+            Assert.True(Service.UploadTemplateChunk(manager.ID, Bytes(10), 10));  // left unfinished
 
             Assert.True(Service.BeginTemplateUpload(manager.ID));
             Assert.True(Push(doc, (part, end) => Service.UploadTemplateChunk(manager.ID, part, end)));

@@ -383,6 +383,8 @@ namespace SelmeLor.Tests
             OutSourced f = NewFile("a.wav");
             Allot(ann, f);
             byte[] doc = Bytes(250000);
+            Assert.True(Service.Begin_VD_Doc_Upload(ann, (int)f.TaskID));
+            Assert.True(Service.Upload_VD_Doc_Chunk((int)f.TaskID, Bytes(10), 10));  // left unfinished, then begun again
             Assert.True(Upload(ann, f, doc));
 
             Assert.Equal(doc, File.ReadAllBytes(Path.Combine(Root, "Files", Folder, "Doc", "a.doc")));
