@@ -1042,7 +1042,7 @@ namespace SelmeLor
                             db.SaveChanges();
                         }
                         int pro = Update_Inhouse(TaskID, Demo, Acc_);
-                        return true;
+                        return pro == 1;
                     }
                     else
                     {

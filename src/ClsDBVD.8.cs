@@ -73,10 +73,9 @@ namespace SelmeLor
                         }
                         #endregion
 
-                        // The result of the workflow update is not checked, so this method returns
-                        // true even when Update_Inhouse returns 0.
+                        // The upload succeeds only when the workflow update is saved.
                         int inhouse = Update_Inhouse(TaskID, Demo, Acc_);
-                        return true;
+                        return inhouse == 1;
                     }
                     else
                     {

@@ -451,6 +451,9 @@ namespace SelmeLor.Tests
             Assert.Empty(ClsConstClassVD.LstVDBuffer);
             Assert.False(Directory.Exists(Path.Combine(Root, "Files", Folder, "Doc")));
             Assert.Equal(ClsConstClass.ReadyFor_MLS, Row(db => db.OutSourceds.First()).WorkStatus);
+
+            Sql("CREATE TRIGGER NoFlow BEFORE UPDATE ON InhouseWorkFlows BEGIN SELECT RAISE(ABORT, 'locked'); END");
+            Assert.False(Upload(ann, f, Bytes(10)));
         }
     }
 }
