@@ -15,9 +15,7 @@ namespace SelmeLor
         //FR -Summary Department
         public List<FRDepartmentReport> GetSummaryDepartment(DateTime DtFrom, DateTime DtTo, int Type, int HospID, string Dept)
         {
-            // Every failure, whether in the database, the joins or the casts, comes back as an
-            // empty list, and the exception is dropped. An empty result therefore does not prove
-            // that no rows matched.
+            // Every failure, whether in the database, the joins or the casts, reaches the caller.
             try
             {
                 // The range is widened to whole days before comparing. With From and To both
@@ -201,8 +199,7 @@ namespace SelmeLor
                         .ToList();
                         // In this branch SLNO is assigned after the Union, so the numbering runs
                         // across both parts together without a gap. Date is formatted as
-                        // dd/MM/yyyy for display. A null Date or TaskID throws on the cast,
-                        // and the catch then turns that into an empty list.
+                        // dd/MM/yyyy for display. A null Date or TaskID throws on the cast.
                         return Result;
                     }
                     //MLS In Progress
@@ -406,11 +403,9 @@ namespace SelmeLor
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // The exception is swallowed here with no logging, so callers get the same empty
-                // list as for a Type outside 1 to 5.
-                return new List<FRDepartmentReport>();
+                throw;
             }
         }
     }

@@ -8,8 +8,8 @@ namespace SelmeLor
     {
         /// <summary>
         /// Returns numbered rows of active outsourced files for one user of one vendor. The user's
-        /// role decides which work-chain column (MLS, QA or QC) the file is joined on. Any failure
-        /// inside the try gives an empty list.
+        /// role decides which work-chain column (MLS, QA or QC) the file is joined on. A file whose
+        /// duration or line count is not set yet shows 0; any failure reaches the caller.
         /// </summary>
         public List<SelmeLor.VendorDetailedReport> GetVendorDetailedReport(int VendorID, int UserID, DateTime DtFrom,DateTime DtTo)
         {
@@ -24,8 +24,8 @@ namespace SelmeLor
             };
             WELDETECEntities context = new WELDETECEntities();
 
-            // The user lookup and role read run before the try, so a missing user or a failing
-            // query throws to the caller instead of returning the empty list.
+            // The user lookup and role read run before the try; a missing user throws to the
+            // caller.
             User CurrentUser = context.Users.Where(x => x.ID == vd.UserID).FirstOrDefault();
             int Role = CurrentUser.Role.ToInt();
 
@@ -59,8 +59,8 @@ namespace SelmeLor
                         Date = a.Date.Value.ToString("dd/MM/yyyy"),
                         FileName = a.FileName,
                         User = a.Name,
-                        Duration = a.Duration.Value,
-                        LC = a.LC.Value
+                        Duration = a.Duration.GetValueOrDefault(),
+                        LC = a.LC.GetValueOrDefault()
                     }).ToList();
                     return ss;
                 }
@@ -85,8 +85,8 @@ namespace SelmeLor
                         Date = a.Date.Value.ToString("dd/MM/yyyy"),
                         FileName = a.FileName,
                         User = a.Name,
-                        Duration = a.Duration.Value,
-                        LC = a.LC.Value
+                        Duration = a.Duration.GetValueOrDefault(),
+                        LC = a.LC.GetValueOrDefault()
                     }).ToList();
                     return ss;
                 }
@@ -111,16 +111,15 @@ namespace SelmeLor
                         Date = a.Date.Value.ToString("dd/MM/yyyy"),
                         FileName = a.FileName,
                         User = a.Name,
-                        Duration = a.Duration.Value,
-                        LC = a.LC.Value
+                        Duration = a.Duration.GetValueOrDefault(),
+                        LC = a.LC.GetValueOrDefault()
                     }).ToList();
                     return ss;
                 }
             }
             catch
             {
-                List<VendorDetailedReport> o = new List<VendorDetailedReport>();
-                return o;
+                throw;
             }
         }
     }

@@ -104,6 +104,7 @@ namespace SelmeLor
                             }
                             catch
                             {
+                                throw;
                             }
 
                         }

@@ -72,7 +72,7 @@ namespace SelmeLor
                     {
                         dbcontect.SaveChanges();
                     }
-                    catch (Exception e) { }
+                    catch (Exception) { throw; }
                 }
             }
 

@@ -109,7 +109,7 @@ namespace SelmeLor
             {
                 db.SaveChanges();
             }
-            catch { }
+            catch { throw; }
            List<VendorUsers> objUserCount = db.Users.Where(b => b.VendorID == Vendor).Select(a => new
             {
                 a.ID,
@@ -143,7 +143,7 @@ namespace SelmeLor
             {
                 db.SaveChanges();
             }
-            catch { }
+            catch { throw; }
           List<VendorUsers> objUserCount = db.Users.Where(b => b.VendorID == Vendor).Select(a => new
             {
                 a.ID,

@@ -140,8 +140,8 @@ namespace SelmeLor.Tests
             Assert.Empty(Service.GetSummaryHospital(Today, Today, 1, 6));
             Assert.Empty(Service.GetSummaryDepartment(Today, Today, 6, 1, "101"));
 
-            Flow(5, 1, "101", ClsConstClass.ReadyFor_FR, 0, lc: null);  // a null LC fails the cast: the error gives an empty list
-            Assert.Empty(Service.GetSummaryDepartment(Today, Today, 3, 1, "101"));
+            Flow(5, 1, "101", ClsConstClass.ReadyFor_FR, 0, lc: null);  // a null LC at FR fails the cast: the error reaches the caller
+            Assert.ThrowsAny<InvalidOperationException>(() => Service.GetSummaryDepartment(Today, Today, 3, 1, "101"));
         }
 
         // 3. Admin reports

@@ -160,6 +160,7 @@ namespace SelmeLor.Tests
 
             Allot(ann, f);
             Assert.Equal(f.TaskID, Service.GetVDTasks(ann).Single().TaskID);
+            Assert.Equal(0m, Service.GetVendorDetailedReport(V, ann, DateTime.Today, DateTime.Today).Single().LC);
             Assert.Empty(Service.GetVendorAllotmentFiles(V, ClsConstClass.ReadyFor_MLS, DateTime.Today, DateTime.Today));
             Assert.Equal("Pending", Service.GetVendorEditFiles(V, ann, DateTime.Today, DateTime.Today).Single().Status);
 
@@ -168,6 +169,24 @@ namespace SelmeLor.Tests
             Assert.Empty(Service.GetVendorEditFiles(V, ann, DateTime.Today, DateTime.Today));
             OutSourced os = Row(db => db.OutSourceds.Single());
             Assert.Equal(new int?[] { 0, 0 }, new[] { os.Allotted, os.MLS });
+        }
+
+        [Fact]
+        public void UserAndAllotmentChangesThatCannotBeSavedReachTheCallerAsFaults()
+        {
+            int ann = NewUser("ann", ClsConstClass.MLS);
+            OutSourced f = NewFile("a.wav");
+            Sql("CREATE TRIGGER NoUser BEFORE UPDATE ON Users BEGIN SELECT RAISE(ABORT, 'locked'); END");
+            Assert.ThrowsAny<Exception>(() => Service.AddVendor(new VendorUsers { ID = ann, Name = "x", Password = "p", Role = "MLS", Target = 1, Status = "ACTIVE" }, V, 1));
+            Assert.ThrowsAny<Exception>(() => Service.DeleteVendorUser(ann, V));
+
+            Sql("CREATE TRIGGER NoTrans BEFORE INSERT ON OutTrans BEGIN SELECT RAISE(ABORT, 'locked'); END");
+            Assert.ThrowsAny<Exception>(() => Allot(ann, f));
+            Sql("DROP TRIGGER NoTrans");
+            Allot(ann, f);
+            Sql("CREATE TRIGGER NoTakeBack BEFORE UPDATE ON OutTrans BEGIN SELECT RAISE(ABORT, 'locked'); END");
+            Assert.ThrowsAny<Exception>(() => TakeBack(f));
+            Assert.Equal("ann", Row(db => db.Users.Single()).Name);
         }
 
         [Fact]
