@@ -122,7 +122,7 @@ namespace SelmeLor
 			}
 			catch
 			{
-				result = true;
+				result = false;
 			}
 			return result;
 		}

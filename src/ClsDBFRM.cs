@@ -22,7 +22,7 @@ namespace SelmeLor
             {
                 AudioInfo info = new AudioInfo();
                 info.FileName = Data.fileName;
-                info.FileSize = Data.fileSize.Value;
+                info.FileSize = Data.fileSize.GetValueOrDefault();
                 return info;
             }
             else
