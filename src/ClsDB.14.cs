@@ -322,14 +322,14 @@ namespace SelmeLor
                     t.QCLC
                 }).ToList();
 
-            // SLNO runs 1, 2, 3 and so on in the order the database returned the rows. No OrderBy
-            // is applied, so that order is not fixed. TaskID and Date are unwrapped with .Value,
-            // which throws when either is null; a QCLC not yet set (before QC) shows as 0. The
-            // shown Date is DateCreated, while
-            // the range filter uses EnteredDate. In "dd/MM/yyyy", the "/" is replaced by the
-            // current culture's date separator. A null Duration becomes an empty string, and a
-            // null DOB is also turned into an empty string. Any status not in the chain is shown
-            // as "--". The chain checks ReadyFor_MLS, while the overview uses ClsConstClass.MLS.
+            // SLNO runs 1, 2, 3 and so on in the order the database returned the rows. No OrderBy is
+            // applied, so that order is not fixed. TaskID and Date are unwrapped with .Value, which
+            // throws when either is null; a QCLC not yet set (before QC) shows as 0. The shown Date is
+            // DateCreated, while the range filter uses EnteredDate. In "dd/MM/yyyy", the "/" is
+            // replaced by the current culture's date separator. A null Duration becomes an empty
+            // string, and a null DOB is also turned into an empty string. Any status not in the chain
+            // is shown as "--". The chain checks ReadyFor_MLS, while the overview uses
+            // ClsConstClass.MLS.
             var data2 = res.Select((a, index) => new FRDepartmentReport
             {
                 SLNO = index + 1,
