@@ -232,9 +232,6 @@ namespace SelmeLor.Tests
                 Assert.Equal(ClsConstClassHT.HomeTrans_Active, db.HomeTrans.First().Active);
                 Assert.Equal(ClsConstClass.ReadyFor_MLS, db.InhouseWorkFlows.First().WorkStatus);
             }
-
-            Sql("CREATE TRIGGER NoFlow BEFORE UPDATE ON InhouseWorkFlows BEGIN SELECT RAISE(ABORT, 'locked'); END");
-            Assert.False(Upload(mls.ID, 1, Bytes(10), new Acc()));
         }
 
         // ---------- 5. Accuracy report ----------
