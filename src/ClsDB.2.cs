@@ -338,6 +338,7 @@ namespace SelmeLor
 
         public bool EndFileUpload(long TasID, string hashSum)
         {
+            ClsUploadBuffer Upload = ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TasID).FirstOrDefault();
             try
 
             {
@@ -357,7 +358,7 @@ namespace SelmeLor
 
                 if (!Directory.Exists(filepath)) Directory.CreateDirectory(filepath);
 
-                File.WriteAllBytes(fullFilePath, ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TasID).FirstOrDefault().Data);
+                File.WriteAllBytes(fullFilePath, Upload.Data);
 
                 string CalMd5 = ClsConstClass.CalculateMD5(fullFilePath);
 
@@ -384,7 +385,7 @@ namespace SelmeLor
             }
             finally
             {
-                ClsConstClass.LstUploadBuffer.Remove(ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TasID).FirstOrDefault());
+                ClsConstClass.LstUploadBuffer.Remove(Upload);
             }
         }
 
