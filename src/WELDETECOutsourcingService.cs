@@ -9,24 +9,18 @@ namespace SelmeLor
         {
 
             ClsDB dbObj = new ClsDB();
-            List<ActiveTask> lstActiveTasks = new List<ActiveTask>();
-            lstActiveTasks = dbObj.GetActiveTasks();
-            return lstActiveTasks;
+            return dbObj.GetActiveTasks();
         }
         public List<FRUsers> GetFRUsers()
         {
             ClsDB dbObj = new ClsDB();
-            List<FRUsers> lstFRUsers = new List<FRUsers>();
-            lstFRUsers = dbObj.GetFRUsers();
-            return lstFRUsers;
+            return dbObj.GetFRUsers();
         }
 
         public List<FrReport> GetFRReport(int UserID, DateTime DtFrom, DateTime DtTo)
         {
             ClsDB dbObj = new ClsDB();
-            List<FrReport> lstFRReport = new List<FrReport>();
-            lstFRReport = dbObj.GetFRReport(UserID, DtFrom, DtTo);
-            return lstFRReport;
+            return dbObj.GetFRReport(UserID, DtFrom, DtTo);
         }
         public void AddFR(string User, string Pasword)
         {
@@ -295,17 +289,13 @@ namespace SelmeLor
         public List<FrFileList> GetFRTasks(int UserID)
         {
             ClsDB dbObj = new ClsDB();
-            List<FrFileList> lstFrFileList = new List<FrFileList>();
-            lstFrFileList = dbObj.GetFRTasks(UserID);
-            return lstFrFileList;
+            return dbObj.GetFRTasks(UserID);
         }
 
         public List<FrFileList_> GetFRTasks_(int UserID)
         {
             ClsDB dbObj = new ClsDB();
-            List<FrFileList_> lstFrFileList = new List<FrFileList_>();
-            lstFrFileList = dbObj.GetFRTasks_(UserID);
-            return lstFrFileList;
+            return dbObj.GetFRTasks_(UserID);
         }
 
 
