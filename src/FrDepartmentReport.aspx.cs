@@ -22,8 +22,8 @@ namespace SelmeLor
 
         private void LoadHospital()
         {
-            // Passing 1 limits the list to active hospitals.
-            DataTable dtHospital = ClsDB.GetHospitalMasterByActive(1);
+            // Passing Active limits the list to active hospitals.
+            DataTable dtHospital = ClsDB.GetHospitalMasterByActive(ClsClientNumber.Active);
             string[] colid = { "HospitalID", "Description", "Abbreviation" };
             string[] colname = { "HospitalID", "Description2", "Description" };
             ClsDB.BindComboBox(ref cboHospital, ref dtHospital, colname, colid, "All");
@@ -53,7 +53,7 @@ namespace SelmeLor
                 intHospID = Convert.ToInt16(cboHospital.SelectedValue);
             }
 
-            DataTable dtDept = ClsDB.GetDepartmentMasterByHospitalAndActive(intHospID, 1);
+            DataTable dtDept = ClsDB.GetDepartmentMasterByHospitalAndActive(intHospID, ClsClientNumber.Active);
 
             string[] colid = { "HospitalIDComboId", "Department" };
             string[] colname = { "HospitalID", "Department" };
