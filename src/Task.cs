@@ -7,11 +7,7 @@ namespace SelmeLor
     {
         private long taskId;
         private int? hospitalID;
-        /// <summary>
-        /// Field and property case is swapped: inside this class Date and Status name the fields,
-        /// while date and status name the properties.
-        /// </summary>
-        private DateTime? Date;
+        private DateTime? _date;
         private string _clientNumber;
         private string _fileName;
         /// <summary>
@@ -28,10 +24,10 @@ namespace SelmeLor
         private int? _uploadRetryCount;
         private int? downloadStatus;
         private int? _downloadRetryCount;
-        private int? Status;
+        private int? _status;
         public long TaskID { get => taskId; set => taskId = value; }
         public int? HospitalID { get => hospitalID; set => hospitalID = value; }
-        public DateTime? date { get => Date; set => Date = value; }
+        public DateTime? date { get => _date; set => _date = value; }
         public string clientNumber { get => _clientNumber; set => _clientNumber = value; }
         public string fileName { get => _fileName; set => _fileName = value; }
         public long? fileSize { get => _fileSize; set => _fileSize = value; }
@@ -41,6 +37,6 @@ namespace SelmeLor
         public int? uploadRetryCount { get => _uploadRetryCount; set => _uploadRetryCount = value; }
         public int? downloadstatus { get => downloadStatus; set => downloadStatus = value; }
         public int? downloadRetryCount { get => _downloadRetryCount; set => _downloadRetryCount = value; }
-        public int? status { get => Status; set => Status = value; }
+        public int? status { get => _status; set => _status = value; }
     }
 }
