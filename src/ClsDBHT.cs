@@ -164,7 +164,7 @@ namespace SelmeLor
                 return LstHT;
             }
             DataTable dtHT = new DataTable();
-            var autoAllot = db.InhouseWorkFlows.Where(x => x.Inuse == 0 && x.AutoSaved == ClsConstClassHT.AutoSaved_No && x.WorkStatus == ClsConstClassHT.ReadyFor_MLS && x.HomeTrans == ClsConstClassHT.HomeTransFile_False).OrderByDescending(d => d.Date).Select(a => new AutoallotHTList
+            var autoAllot = db.InhouseWorkFlows.Where(x => x.Inuse == ClsConstClassHT.NotInuse && x.AutoSaved == ClsConstClassHT.AutoSaved_No && x.WorkStatus == ClsConstClassHT.ReadyFor_MLS && x.HomeTrans == ClsConstClassHT.HomeTransFile_False).OrderByDescending(d => d.Date).Select(a => new AutoallotHTList
             {
                 InHouseID = a.InHouseID,
                 TaskID = a.TaskID,
@@ -258,8 +258,8 @@ namespace SelmeLor
                 ht.FileName = Dr["FileName"].ToString();
                 ht.Duration = Duration;
                 ht.Priority = Dr["Priority"].ToInt();
-                ht.Status = 0;
-                ht.Active = 0;
+                ht.Status = ClsConstClassHT.HomeTrans_Allotted;
+                ht.Active = ClsConstClassHT.HomeTrans_Active;
                 db.HomeTrans.Add(ht);
                 try
                 {
@@ -282,8 +282,8 @@ namespace SelmeLor
         {
             WELDETECEntities db = new WELDETECEntities();
             bool fInUse = db.InhouseWorkFlows.Where(x => x.InHouseID == ID).
-                Any(a => a.Inuse == 1 || a.HomeTrans == 1
-                || a.Allotted == 1);
+                Any(a => a.Inuse == 1 || a.HomeTrans == ClsConstClassHT.HomeTransFile_True
+                || a.Allotted == ClsConstClassHT.Alloted);
             return fInUse;
         }
         /// <summary>
@@ -833,7 +833,7 @@ namespace SelmeLor
             if (Role != ClsConstClass.QC2)
             {
                 //if file complies with the taskid and userid, and task is allocated to the user
-                HomeTran HT = db.HomeTrans.Where(x => x.TaskID == TaskId && x.Active == ClsConstClassHT.HomeTrans_Allotted).SingleOrDefault();
+                HomeTran HT = db.HomeTrans.Where(x => x.TaskID == TaskId && x.Active == ClsConstClassHT.HomeTrans_Active).SingleOrDefault();
                 if (HT != null)
                 {
                     bool FileStatus;
@@ -1174,7 +1174,7 @@ namespace SelmeLor
                 INfw.Inuse = ClsConstClassHT.NotInuse;
                 INfw.Allotted = ClsConstClassHT.NotAlloted;
                 INfw.AutoSaved = ClsConstClassHT.AutoSaved_No;
-                INfw.HomeTrans = ClsConstClassHT.NotAlloted;
+                INfw.HomeTrans = ClsConstClassHT.HomeTransFile_False;
                 INfw.AutoSavedUser = 0;
                 INfw.WorkStatus = status;
                 if (Role == ClsConstClassHT.MLS)
