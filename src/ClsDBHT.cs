@@ -122,9 +122,8 @@ namespace SelmeLor
         public List<HTTask> AutoAllotHTFiles(int UserID, int RequestType)
         {
             int nDuration = 0;
-            int nSumerize = 0;
-            int TotalDuration = 0;
-            int limitminutes = 0;
+            int nLimitMinutes = 0;
+            int RemainingDuration = 0;
             bool gotFile = false;
             List<HTTask> LstHT = new List<HTTask>();
             WELDETECEntities db = new WELDETECEntities();
@@ -135,9 +134,9 @@ namespace SelmeLor
             if (LstHT.Count() > 0) {
                 return LstHT;
             }
-            bool UpLoad50 = db.HomeTrans.Any(x => x.Date >= DtStart && x.Date <= DtEnd && x.UserID == UserID);
+            bool AllottedToday = db.HomeTrans.Any(x => x.Date >= DtStart && x.Date <= DtEnd && x.UserID == UserID);
             int TaskType = 0;
-            if (!UpLoad50)
+            if (!AllottedToday)
             {
                 TaskType = ClsConstClassHT.HT_Normal;
             }
@@ -147,20 +146,19 @@ namespace SelmeLor
             }
             if (RequestType == TaskType)
             {
-                var dt = db.HTLimitMinutes.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.UserID == UserID).Select(a => new { Minutes = a.Minutes });
-                if (dt.Any()) {
-                    nSumerize = dt.ToInt();
+                var todaysLimit = db.HTLimitMinutes.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.UserID == UserID).Select(a => new { Minutes = a.Minutes });
+                if (todaysLimit.Any()) {
+                    nLimitMinutes = todaysLimit.ToInt();
                 } else {
-                    nSumerize = db.Users.Where(x => x.ID == UserID).Select(a => new { HTMinutes = a.HTMinutes }).ToInt();
+                    nLimitMinutes = db.Users.Where(x => x.ID == UserID).Select(a => new { HTMinutes = a.HTMinutes }).ToInt();
                 }
             }
             else
             {
-                nSumerize = db.Settings.Select(x => new { HTExtraWorkMin = x.HTExtraWorkMin }).ToInt();
+                nLimitMinutes = db.Settings.Select(x => new { HTExtraWorkMin = x.HTExtraWorkMin }).ToInt();
             }
-            TotalDuration = nSumerize * 60;
-            limitminutes = nSumerize * 60;
-            if (TotalDuration == 0) {
+            RemainingDuration = nLimitMinutes * 60;
+            if (RemainingDuration == 0) {
                 return LstHT;
             }
             DataTable dtHT = new DataTable();
@@ -178,17 +176,15 @@ namespace SelmeLor
             if (dtHT.Rows.Count <= 0) {
                 return LstHT;
             }
-            while (TotalDuration > 0 && (TotalDuration - 120) > 0 && dtHT.Rows.Count > 0)
+            while (RemainingDuration > 0 && (RemainingDuration - 120) > 0 && dtHT.Rows.Count > 0)
             {
-                nDuration = 0;
                 nDuration = objAudioDuration.Get_Duration(dtHT.Rows[0]["Folder"].ToString(), dtHT.Rows[0]["FileName"].ToString());
                 if (nDuration > 0)
                 {
-                    gotFile = false;
                     gotFile = InsertAllot(dtHT.Rows[0], UserID, nDuration);
                     if (gotFile)
                     {
-                        TotalDuration = TotalDuration - nDuration;
+                        RemainingDuration = RemainingDuration - nDuration;
                     }
                     dtHT.Rows[0].Delete();
                     dtHT.AcceptChanges();
