@@ -1026,15 +1026,15 @@ namespace SelmeLor
                         if (!System.IO.Directory.Exists(Local_Path)) System.IO.Directory.CreateDirectory(Local_Path);
                         fileName = Path.GetFileNameWithoutExtension(fileName);
                         fileName = fileName + ".doc";
-                        String filename = Local_Path + @"\" + fileName;
-                        System.IO.File.WriteAllBytes(filename, ClsConstClassHT.LstHTBuffer.Where(a => a.TaskID == TaskID).Select(a => a.Buffer).FirstOrDefault());
+                        String filePath = Local_Path + @"\" + fileName;
+                        System.IO.File.WriteAllBytes(filePath, ClsConstClassHT.LstHTBuffer.Where(a => a.TaskID == TaskID).Select(a => a.Buffer).FirstOrDefault());
                         Save_HT_Local(TaskID, Role, fileName, Folder);
                         WELDETECEntities db = new WELDETECEntities();
-                        HomeTran Hz = db.HomeTrans.Where(b => b.TaskID == TaskID && b.Active == ClsConstClassHT.HomeTrans_Active).SingleOrDefault();
-                        if (Hz != null)
+                        HomeTran ht = db.HomeTrans.Where(b => b.TaskID == TaskID && b.Active == ClsConstClassHT.HomeTrans_Active).SingleOrDefault();
+                        if (ht != null)
                         {
-                            Hz.Status = ClsConstClassHT.HomeTrans_Finished;
-                            Hz.Active = ClsConstClassHT.HoneTrans_Over;
+                            ht.Status = ClsConstClassHT.HomeTrans_Finished;
+                            ht.Active = ClsConstClassHT.HoneTrans_Over;
                             db.SaveChanges();
                         }
                         int pro = Update_Inhouse(TaskID, Demo, Acc_);
@@ -1078,28 +1078,28 @@ namespace SelmeLor
                 if (ClsConstClassHT.LstHTBuffer.Where(a => a.TaskID == TaskID).Any())
                 {
                     ClsHTBuffer buf = ClsConstClassHT.LstHTBuffer.Where(a => a.TaskID == TaskID).FirstOrDefault();
-                    String Type = "";
+                    String RoleFolder = "";
                     if (Role == ClsConstClass.MLS)
                     {
-                        Type = "MLS";
+                        RoleFolder = "MLS";
                     }
                     else if (Role == ClsConstClass.QA)
                     {
-                        Type = "QA";
+                        RoleFolder = "QA";
                     }
                     else if (Role == ClsConstClass.QC)
                     {
-                        Type = "QC";
+                        RoleFolder = "QC";
                     }
                     else
                     {
-                        Type = "QC2";
+                        RoleFolder = "QC2";
                     }
-                    String USer = GetUser(buf.UserID);
-                    String Local_Path = ClsConstClass.HTpath_ + @"\" + Folder + @"\" + Type + @"\" + USer;
+                    String UserName = GetUser(buf.UserID);
+                    String Local_Path = ClsConstClass.HTpath_ + @"\" + Folder + @"\" + RoleFolder + @"\" + UserName;
                     if (!System.IO.Directory.Exists(Local_Path)) System.IO.Directory.CreateDirectory(Local_Path);
-                    String filename = Local_Path + @"\" + FileName;
-                    System.IO.File.WriteAllBytes(filename, buf.Buffer);
+                    String filePath = Local_Path + @"\" + FileName;
+                    System.IO.File.WriteAllBytes(filePath, buf.Buffer);
                 }
             }
             catch
