@@ -1037,8 +1037,7 @@ namespace SelmeLor
                             ht.Active = ClsConstClassHT.HoneTrans_Over;
                             db.SaveChanges();
                         }
-                        int pro = Update_Inhouse(TaskID, Demo, Acc_);
-                        return pro == 1;
+                        return Update_Inhouse(TaskID, Demo, Acc_) == 1;
                     }
                     else
                     {
