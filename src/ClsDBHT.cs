@@ -552,7 +552,7 @@ namespace SelmeLor
         /// <returns>the List of Transcription</returns>
         public Transcription Begin_HT_Doc_Download(long TaskID)
         {
-            Transcription FileInfo = new Transcription();
+            Transcription transcription = new Transcription();
             if (ClsConstClassHT.LstDocBuffer == null)
             {
                 ClsConstClassHT.LstDocBuffer = new List<ClsHTDocDownloadBuffer>();
@@ -561,10 +561,10 @@ namespace SelmeLor
             {
                 ClsConstClassHT.LstDocBuffer.Remove(ClsConstClassHT.LstDocBuffer.Where(x => x.TaskID == TaskID).FirstOrDefault());
             }
-            FileInfo = Get_Transcription(TaskID);
-            string Folder = FileInfo.Folder;
+            transcription = Get_Transcription(TaskID);
+            string Folder = transcription.Folder;
             string file_Path = ClsConstClass.path_Download + Folder + "\\Doc\\";
-            string filename = FileInfo.FileName;
+            string filename = transcription.FileName;
             #region EXTENSION_REMOVE FROM FILENAME
             // find the last index of the '.'
             int i = filename.LastIndexOf(".");
@@ -574,22 +574,22 @@ namespace SelmeLor
             DirectoryInfo dir = new DirectoryInfo(file_Path);
             System.IO.FileInfo[] fileList = dir.GetFiles(filename + ".*");
             string fullFileName = "";
-            string fileName1 = "";
+            string docFileName = "";
             long fileSize = 0;
             foreach (System.IO.FileInfo f in fileList)
             {
                 fullFileName = f.FullName;
-                fileName1 = f.Name;
+                docFileName = f.Name;
                 fileSize = f.Length;
             }
-            FileInfo.FileName = Path.GetFileNameWithoutExtension(fileName1);
-            FileInfo.FileSize = fileSize;
+            transcription.FileName = Path.GetFileNameWithoutExtension(docFileName);
+            transcription.FileSize = fileSize;
             ClsConstClassHT.LstDocBuffer.Add(new ClsHTDocDownloadBuffer
             {
-                TaskID = TaskID, FileName = FileInfo.FileName, FilePath = fullFileName, Folder = FileInfo.Folder,
+                TaskID = TaskID, FileName = transcription.FileName, FilePath = fullFileName, Folder = transcription.Folder,
                 FilePosition = 0, Data = new byte[0], Status = true
             });
-            return FileInfo;
+            return transcription;
         }
 
         private Transcription Get_Transcription(long TaskID)
@@ -601,10 +601,10 @@ namespace SelmeLor
             if (INwf != null) { DictatorInitials = INwf.DictatorInitials; }
             if (DictatorInitials != "")
             {
-                FolderRule fl = db.FolderRules.Where(x => x.Initials == DictatorInitials).SingleOrDefault();
-                if (fl != null)
+                FolderRule folderRule = db.FolderRules.Where(x => x.Initials == DictatorInitials).SingleOrDefault();
+                if (folderRule != null)
                 {
-                    DictatorFolder = fl.Folder;
+                    DictatorFolder = folderRule.Folder;
                 }
             }
             var q = from I in db.InhouseWorkFlows
@@ -612,7 +612,7 @@ namespace SelmeLor
                    T in db.Tasks on I.TaskID equals T.TaskID
                     select new { I, T };
             q = q.Where(D => D.T.TaskID == TaskID);
-            var q1 = q.ToList().Select(G => new
+            var transcription = q.ToList().Select(G => new
             {
                 fileName = G.T.fileName,
                 date = G.T.date,
@@ -653,7 +653,7 @@ namespace SelmeLor
 
             }).FirstOrDefault();
 
-            return q1;
+            return transcription;
         }
 
         /// <summary>
@@ -1208,24 +1208,24 @@ namespace SelmeLor
                     INfw.QC2LC = Demo.LC;
                     INfw.QC2Date = DateTime.Now;
                 }
-                int AuditedUserID = 0, stat = 0;
+                int AuditedUserID = 0, AuditType = 0;
                 if (Role == ClsConstClassHT.QC || Role == ClsConstClassHT.QC2)
                 {
                     if (Role == ClsConstClassHT.QC)
                     {
                         AuditedUserID = INfw.QA.ToInt();
-                        stat = ClsConstClassHT.QA;
+                        AuditType = ClsConstClassHT.QA;
                     }
                     else if (Role == ClsConstClassHT.QC2)
                     {
                         AuditedUserID = INfw.QC.ToInt();
-                        stat = ClsConstClassHT.QC;
+                        AuditType = ClsConstClassHT.QC;
                     }
                     HomeTransAudit hs = new HomeTransAudit();
                     hs.TaskID = TaskID;
                     hs.FileName = INfw.FileName;
                     hs.Date = DateTime.Now;
-                    hs.AuditType = stat;
+                    hs.AuditType = AuditType;
                     hs.UserID = AuditedUserID;
                     hs.AuditUserID = UserID;
                     hs.Grave = Acc_.Grave;
@@ -1254,10 +1254,10 @@ namespace SelmeLor
                 }
                 else if (status == ClsConstClassHT.Finished)
                 {
-                    Task tt = db.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
-                    if (tt != null)
+                    Task task = db.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
+                    if (task != null)
                     {
-                        tt.status = ClsConstClassHT.Ready;
+                        task.status = ClsConstClassHT.Ready;
                     }
                 }
                 try
@@ -1325,7 +1325,7 @@ namespace SelmeLor
             DateTime DtEnd = ClsConstClass.AbsoluteEnd(DtTo);
             WELDETECEntities db = new WELDETECEntities();
 
-            var HomeTrans = db.HomeTransAudits.Where(b => b.UserID == UserID && b.Date >= DtStart && b.Date <= DtEnd).
+            var report = db.HomeTransAudits.Where(b => b.UserID == UserID && b.Date >= DtStart && b.Date <= DtEnd).
                 Select(a => new
                 {
                     TaskID = a.TaskID,
@@ -1367,7 +1367,7 @@ namespace SelmeLor
                     GM_Approval = x.GM_Approval
                 }).ToList();
 
-            return HomeTrans;
+            return report;
         }
 
         //ThemeCode-----------
