@@ -27,8 +27,7 @@ namespace SelmeLor
             {
                 list = AutoAllotHTFiles(UserID, Type);
             }
-            HTTask[] returnValue = list.ToArray();
-            return returnValue;
+            return list.ToArray();
         }
         /// <summary>
         /// Get QC2 List
@@ -38,10 +37,7 @@ namespace SelmeLor
         public HTTask[] GetHTTasksQC2(int UserID)
         {
             WELDETECEntities db = new WELDETECEntities();
-            List<HTTask> list = new List<HTTask>();
-            list = GetHTFilesQC2(UserID);
-            HTTask[] returnValue = list.ToArray();
-            return returnValue;
+            return GetHTFilesQC2(UserID).ToArray();
         }
         /// <summary>
         /// Get QC2 List
@@ -86,8 +82,7 @@ namespace SelmeLor
         public List<HTTask> GetHTFiles(int UserID)
         {
             WELDETECEntities db = new WELDETECEntities();
-            int nUserID = UserID;
-            var LstHT = db.HomeTrans.Join(db.InhouseWorkFlows, H => H.TaskID, I => I.TaskID, (H, I) => new { H, I }).Where(x => x.H.UserID == nUserID && x.H.Status == ClsConstClassHT.HomeTrans_Allotted && x.H.Active == ClsConstClassHT.HomeTrans_Active).ToList().Select(a => new
+            var LstHT = db.HomeTrans.Join(db.InhouseWorkFlows, H => H.TaskID, I => I.TaskID, (H, I) => new { H, I }).Where(x => x.H.UserID == UserID && x.H.Status == ClsConstClassHT.HomeTrans_Allotted && x.H.Active == ClsConstClassHT.HomeTrans_Active).ToList().Select(a => new
             {
                 HTID = a.H.HTID,
                 TaskID = a.H.TaskID,
@@ -277,10 +272,9 @@ namespace SelmeLor
         public bool Get_FileInUse(int ID)
         {
             WELDETECEntities db = new WELDETECEntities();
-            bool fInUse = db.InhouseWorkFlows.Where(x => x.InHouseID == ID).
+            return db.InhouseWorkFlows.Where(x => x.InHouseID == ID).
                 Any(a => a.Inuse == 1 || a.HomeTrans == ClsConstClassHT.HomeTransFile_True
                 || a.Allotted == ClsConstClassHT.Alloted);
-            return fInUse;
         }
         /// <summary>
         /// Download process Starts
@@ -777,8 +771,7 @@ namespace SelmeLor
                 {
                     ClsHTDocDownloadBuffer buffer = ClsConstClassHT.LstDocBuffer.Where(a => a.TaskID == taskId).FirstOrDefault();
                     Download_LocalHTDoc(buffer.FileName, buffer.Folder, buffer.Data);
-                    String file_Path = buffer.FilePath;
-                    Byte[] fileData = System.IO.File.ReadAllBytes(file_Path);
+                    Byte[] fileData = System.IO.File.ReadAllBytes(buffer.FilePath);
                     return ClsConstClass.MD5SHA1(fileData);
                 }
                 else
@@ -938,8 +931,7 @@ namespace SelmeLor
             User user = db.Users.Where(b => b.ID == UserID).SingleOrDefault();
             if (user != null)
             {
-                int UsRole = user.Role.Value;
-                return UsRole;
+                return user.Role.Value;
             }
             else {
                 return 0;
@@ -956,8 +948,7 @@ namespace SelmeLor
             User user = db.Users.Where(b => b.ID == UserID).SingleOrDefault();
             if (user != null)
             {
-                string Name = user.Name;
-                return Name;
+                return user.Name;
             }
             else {
                 return "";
