@@ -17,12 +17,12 @@ namespace SelmeLor
         public AudioInfo Begin_FRM_AudioDownload(int TaskID)
         {
             var entities = new WELDETECEntities();
-            var Data = entities.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
-            if (Data != null)
+            var task = entities.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
+            if (task != null)
             {
                 AudioInfo info = new AudioInfo();
-                info.FileName = Data.fileName;
-                info.FileSize = Data.fileSize.GetValueOrDefault();
+                info.FileName = task.fileName;
+                info.FileSize = task.fileSize.GetValueOrDefault();
                 return info;
             }
             else
@@ -58,10 +58,10 @@ namespace SelmeLor
                     {
                         length = ClsConstClassHT.Default_ArraySize;
                         ClsAudioChunkResult data = SubByteArray(FileData, length, Position);
-                        AudioChunk audiovideodata = new AudioChunk();
-                        audiovideodata.Data = data.Data;
-                        audiovideodata.EndOfFile = data.EndofFile;
-                        return audiovideodata;
+                        AudioChunk chunk = new AudioChunk();
+                        chunk.Data = data.Data;
+                        chunk.EndOfFile = data.EndofFile;
+                        return chunk;
                     }
                     else if (FileData.Length < (Position + ClsConstClassHT.Default_ArraySize))
                     {
@@ -70,10 +70,10 @@ namespace SelmeLor
                         // chunk with EndOfFile true.
                         length = FileData.Length - Position;
                         ClsAudioChunkResult data = SubByteArray(FileData, length, Position);
-                        AudioChunk audiovideodata = new AudioChunk();
-                        audiovideodata.Data = data.Data;
-                        audiovideodata.EndOfFile = data.EndofFile;
-                        return audiovideodata;
+                        AudioChunk chunk = new AudioChunk();
+                        chunk.Data = data.Data;
+                        chunk.EndOfFile = data.EndofFile;
+                        return chunk;
                     }
                     else
                     {
@@ -81,28 +81,28 @@ namespace SelmeLor
                         // EndOfFile is set here directly rather than taken from the slice.
                         length = ClsConstClassHT.Default_ArraySize;
                         ClsAudioChunkResult data = SubByteArray(FileData, length, Position);
-                        AudioChunk audiovideodata = new AudioChunk();
-                        audiovideodata.Data = data.Data;
-                        audiovideodata.EndOfFile = true;
-                        return audiovideodata;
+                        AudioChunk chunk = new AudioChunk();
+                        chunk.Data = data.Data;
+                        chunk.EndOfFile = true;
+                        return chunk;
                     }
                 }
                 else
                 {
                     byte[] nulldata = new byte[0];
-                    AudioChunk audiovideodata = new AudioChunk();
-                    audiovideodata.Data = nulldata;
-                    audiovideodata.EndOfFile = true;
-                    return audiovideodata;
+                    AudioChunk chunk = new AudioChunk();
+                    chunk.Data = nulldata;
+                    chunk.EndOfFile = true;
+                    return chunk;
                 }
             }
             else
             {
                 byte[] nulldata = new byte[0];
-                AudioChunk audiovideodata = new AudioChunk();
-                audiovideodata.Data = nulldata;
-                audiovideodata.EndOfFile = true;
-                return audiovideodata;
+                AudioChunk chunk = new AudioChunk();
+                chunk.Data = nulldata;
+                chunk.EndOfFile = true;
+                return chunk;
             }
         }
 
@@ -371,9 +371,9 @@ namespace SelmeLor
         public FrUpdate GetFRUpdate()
         {
             var entities = new WELDETECEntities();
-            var Updation = entities.UpdateFRs.FirstOrDefault();
+            var updateRow = entities.UpdateFRs.FirstOrDefault();
             FrUpdate update = new FrUpdate();
-            if (Updation.Update_FR == 0)
+            if (updateRow.Update_FR == 0)
             {
                 update.Status = 0;
             }
