@@ -69,15 +69,15 @@ namespace SelmeLor
                     string HashCode = ClsConstClassHT.MD5SHA1(ClsConstClassHT.LstTempBuffer.Where(x => x.UserID == UserID).Select(a => a.Buffer).FirstOrDefault());
                     if (HashCode == Hash)
                     {
-                        string filepath = ClsConstClass.Template_Path + "\\" + Folder;
+                        string folderPath = ClsConstClass.Template_Path + "\\" + Folder;
                         FileName = FileName + ".doc";
 
-                        string myfilepath = filepath + "\\" + FileName;
-                        if (!IsWithinFolder(myfilepath, ClsConstClass.Template_Path))
+                        string templateFilePath = folderPath + "\\" + FileName;
+                        if (!IsWithinFolder(templateFilePath, ClsConstClass.Template_Path))
                             return false;
-                        if (!Directory.Exists(filepath))
-                            Directory.CreateDirectory(filepath);
-                        File.WriteAllBytes(myfilepath, ClsConstClassHT.LstTempBuffer.Where(x => x.UserID == UserID).Select(a => a.Buffer).FirstOrDefault());
+                        if (!Directory.Exists(folderPath))
+                            Directory.CreateDirectory(folderPath);
+                        File.WriteAllBytes(templateFilePath, ClsConstClassHT.LstTempBuffer.Where(x => x.UserID == UserID).Select(a => a.Buffer).FirstOrDefault());
                         return true;
                     }
                     else
@@ -110,12 +110,12 @@ namespace SelmeLor
             {
                 string FileNameOriginal = FileName;
                 FileName = FileName + ".doc";
-                string myfilepath = ClsConstClass.Template_Path + Folder + "\\" + FileName;
-                if (!IsWithinFolder(myfilepath, ClsConstClass.Template_Path))
+                string templateFilePath = ClsConstClass.Template_Path + Folder + "\\" + FileName;
+                if (!IsWithinFolder(templateFilePath, ClsConstClass.Template_Path))
                 {
                     return false;
                 }
-                if (!File.Exists(myfilepath))
+                if (!File.Exists(templateFilePath))
                 {
                     return false;
                 }
@@ -127,7 +127,7 @@ namespace SelmeLor
                 }
                 if (!Directory.Exists(DeletedPath))
                     Directory.CreateDirectory(DeletedPath);
-                File.Move(myfilepath, deletedFilepath);
+                File.Move(templateFilePath, deletedFilepath);
                 return true;
             }
             catch
@@ -145,13 +145,13 @@ namespace SelmeLor
             string[] allfolders = System.IO.Directory.GetDirectories(TemplatePath, "*", System.IO.SearchOption.AllDirectories);
 
             List<String> FolderList = allfolders.ToList<String>();
-            List<ClsTemplateFileFolders> ObjFileList = FolderList.Select(x => new ClsTemplateFileFolders()
+            List<ClsTemplateFileFolders> ObjFolderList = FolderList.Select(x => new ClsTemplateFileFolders()
             {
                 TemplatePath = x.ToString().Replace(TemplatePath, ""),
             }
             ).ToList();
 
-            return ObjFileList;
+            return ObjFolderList;
         }
 
         public List<ClsTemplateFile> GetTemplateFileList(String Folder)
