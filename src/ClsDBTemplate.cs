@@ -147,7 +147,7 @@ namespace SelmeLor
             List<String> FolderList = allfolders.ToList<String>();
             List<ClsTemplateFileFolders> ObjFolderList = FolderList.Select(x => new ClsTemplateFileFolders()
             {
-                TemplatePath = x.ToString().Replace(TemplatePath, ""),
+                TemplatePath = x.Replace(TemplatePath, ""),
             }
             ).ToList();
 
@@ -164,11 +164,11 @@ namespace SelmeLor
             List<String> FileList = allfiles.ToList<String>();
             List<ClsTemplateFile> ObjFileList = FileList.Select(x => new ClsTemplateFile()
                 {
-                    TemplateLocalPath =x.ToString().Replace(TemplatePath_, ""),
-                    TemplateServerPath = x.ToString(),
-                    FileSize = new FileInfo(x.ToString()).Length,
-                    HashCode = ClsConstClassHT.MD5SHA1(x.ToString()),
-                    TemplateName = Path.GetFileName(x.ToString())
+                    TemplateLocalPath =x.Replace(TemplatePath_, ""),
+                    TemplateServerPath = x,
+                    FileSize = new FileInfo(x).Length,
+                    HashCode = ClsConstClassHT.MD5SHA1(x),
+                    TemplateName = Path.GetFileName(x)
                 }
                 ).ToList();
 
@@ -183,11 +183,11 @@ namespace SelmeLor
             List<String> FileList = allfiles.ToList<String>();
             List<ClsTemplateFile> ObjFileList = FileList.Select(x => new ClsTemplateFile()
             {
-                TemplateLocalPath = x.ToString().Replace(TemplatePath_, ""),
-                TemplateServerPath = x.ToString(),
-                FileSize = new FileInfo(x.ToString()).Length,
-                HashCode = ClsConstClassHT.MD5SHA1(x.ToString()),
-                TemplateName = Path.GetFileName(x.ToString())
+                TemplateLocalPath = x.Replace(TemplatePath_, ""),
+                TemplateServerPath = x,
+                FileSize = new FileInfo(x).Length,
+                HashCode = ClsConstClassHT.MD5SHA1(x),
+                TemplateName = Path.GetFileName(x)
             }
                 ).ToList();
 
