@@ -343,8 +343,7 @@ namespace SelmeLor
                 if (ClsConstClassHT.LstTemplateBuffer.Where(a => a.UserID == UserID && a.FileName == FileName).Any())
                 {
                     ClsTemplateDownloadBuffer objBuff = ClsConstClassHT.LstTemplateBuffer.Where(a => a.UserID == UserID && a.FileName == FileName).FirstOrDefault();
-                    String myFile = objBuff.FilePath;
-                    byte[] FileData = File.ReadAllBytes(myFile);
+                    byte[] FileData = File.ReadAllBytes(objBuff.FilePath);
                     return ClsConstClassHT.MD5SHA1(FileData);
                 }
                 else
