@@ -846,12 +846,12 @@ namespace SelmeLor
             else
             {
                 //if file complies with the taskid and userid, and task is allocated to the user
-                InhouseWorkFlow inhous = db.InhouseWorkFlows.Where(x => x.TaskID == TaskId && x.WorkStatus == ClsConstClassHT.ReadyFor_QC2 && x.QC2 == UserID).SingleOrDefault();
-                if (inhous != null)
+                InhouseWorkFlow workflow = db.InhouseWorkFlows.Where(x => x.TaskID == TaskId && x.WorkStatus == ClsConstClassHT.ReadyFor_QC2 && x.QC2 == UserID).SingleOrDefault();
+                if (workflow != null)
                 {
                     bool FileStatus;
                     FileStatus = Get_FileStatus(TaskId, UserID);
-                    if (UserID == inhous.QC2 && FileStatus == true)
+                    if (UserID == workflow.QC2 && FileStatus == true)
                     {
                         ClsConstClassHT.LstHTBuffer.Remove(ClsConstClassHT.LstHTBuffer.Where(x => x.TaskID == TaskId).FirstOrDefault());
                         ClsConstClassHT.LstHTBuffer.Add(new ClsHTBuffer { Position = 0, Buffer = new byte[0], TaskID = TaskId, UserID = UserID });
@@ -872,15 +872,15 @@ namespace SelmeLor
         /// <summary>
         /// Get the File Status based on Role
         /// </summary>
-        /// <param name="TskID">Requested TaskID</param>
-        /// <param name="UsrID">Current logged User ID</param>
+        /// <param name="TaskID">Requested TaskID</param>
+        /// <param name="UserID">Current logged User ID</param>
         /// <returns>True/False</returns>
-        private bool Get_FileStatus(int TskID, int UsrID)
+        private bool Get_FileStatus(int TaskID, int UserID)
         {
             int Status = 0;
-            int Role = GetUserRole(UsrID);
+            int Role = GetUserRole(UserID);
             WELDETECEntities db = new WELDETECEntities();
-            InhouseWorkFlow InWf = db.InhouseWorkFlows.Where(b => b.TaskID == TskID).SingleOrDefault();
+            InhouseWorkFlow InWf = db.InhouseWorkFlows.Where(b => b.TaskID == TaskID).SingleOrDefault();
             if (InWf != null)
             {
                 Status = InWf.WorkStatus.Value;
@@ -1474,25 +1474,25 @@ namespace SelmeLor
                         {
                             return new DownloadChunk { Data = new byte[0], EndOfFile = true };
                         }
-                        Byte[] MidBuffer = System.IO.File.ReadAllBytes(ClsConstClassHT.FALCON_THEME + Filename);
+                        Byte[] ImageData = System.IO.File.ReadAllBytes(ClsConstClassHT.FALCON_THEME + Filename);
                         long len = 0;
-                        if (MidBuffer.Length > (buffer.FilePosition + ClsConstClass.Default_ArraySize))
+                        if (ImageData.Length > (buffer.FilePosition + ClsConstClass.Default_ArraySize))
                         {
                             len = ClsConstClass.Default_ArraySize;
                         }
                         else
                         {
-                            len = MidBuffer.Length - buffer.FilePosition;
+                            len = ImageData.Length - buffer.FilePosition;
                         }
                         byte[] temp, retVal;
-                        if (buffer.FilePosition < MidBuffer.Length)
+                        if (buffer.FilePosition < ImageData.Length)
                         {
-                            if (MidBuffer.Length >= (buffer.FilePosition + ClsConstClass.Default_ArraySize))
+                            if (ImageData.Length >= (buffer.FilePosition + ClsConstClass.Default_ArraySize))
                             {
                                 temp = new byte[len];
-                                Array.Copy(MidBuffer, buffer.FilePosition, temp, 0, len);
+                                Array.Copy(ImageData, buffer.FilePosition, temp, 0, len);
                                 buffer.FilePosition += ClsConstClass.Default_ArraySize;
-                                if (MidBuffer.Length == buffer.FilePosition)
+                                if (ImageData.Length == buffer.FilePosition)
                                 {
                                     buffer.Status = true;
                                 }
@@ -1504,9 +1504,9 @@ namespace SelmeLor
                             }
                             else
                             {
-                                long usedLength = MidBuffer.Length - buffer.FilePosition;
+                                long usedLength = ImageData.Length - buffer.FilePosition;
                                 temp = new byte[usedLength];
-                                Array.Copy(MidBuffer, buffer.FilePosition, temp, 0, usedLength);
+                                Array.Copy(ImageData, buffer.FilePosition, temp, 0, usedLength);
                                 buffer.FilePosition += usedLength;
                                 buffer.Status = true;
                                 retVal = temp;
