@@ -1212,21 +1212,21 @@ namespace SelmeLor
                         AuditedUserID = INfw.QC.ToInt();
                         AuditType = ClsConstClassHT.QC;
                     }
-                    HomeTransAudit hs = new HomeTransAudit();
-                    hs.TaskID = TaskID;
-                    hs.FileName = INfw.FileName;
-                    hs.Date = DateTime.Now;
-                    hs.AuditType = AuditType;
-                    hs.UserID = AuditedUserID;
-                    hs.AuditUserID = UserID;
-                    hs.Grave = Acc_.Grave;
-                    hs.Major = Acc_.Major;
-                    hs.Minor = Acc_.Minor;
-                    hs.Comments = Acc_.Comments;
-                    hs.Accuracy = Acc_.Accuracy;
-                    hs.PM_Remarks = "";
-                    hs.GM_Approval = "";
-                    db.HomeTransAudits.Add(hs);
+                    HomeTransAudit audit = new HomeTransAudit();
+                    audit.TaskID = TaskID;
+                    audit.FileName = INfw.FileName;
+                    audit.Date = DateTime.Now;
+                    audit.AuditType = AuditType;
+                    audit.UserID = AuditedUserID;
+                    audit.AuditUserID = UserID;
+                    audit.Grave = Acc_.Grave;
+                    audit.Major = Acc_.Major;
+                    audit.Minor = Acc_.Minor;
+                    audit.Comments = Acc_.Comments;
+                    audit.Accuracy = Acc_.Accuracy;
+                    audit.PM_Remarks = "";
+                    audit.GM_Approval = "";
+                    db.HomeTransAudits.Add(audit);
                 }
                 if (status == ClsConstClassHT.ReadyFor_FR)
                 {
