@@ -668,30 +668,30 @@ namespace SelmeLor
                     if (buffer.Length > (buf.FilePosition + ClsConstClass.Default_ArraySize))
                     {
                         len = ClsConstClass.Default_ArraySize;
-                        byte[] MidBufferChunk = SubByteArray(buf.TaskID, buffer, len);
-                        buf.Data = ClsConstClass.Combine_Download(buf.Data, MidBufferChunk);
+                        byte[] ChunkData = SubByteArray(buf.TaskID, buffer, len);
+                        buf.Data = ClsConstClass.Combine_Download(buf.Data, ChunkData);
                         DownloadChunk chunk = new DownloadChunk();
-                        chunk.Data = MidBufferChunk;
+                        chunk.Data = ChunkData;
                         chunk.EndOfFile = buf.Status;
                         return chunk;
                     }
                     else if (buffer.Length < (buf.FilePosition + ClsConstClassHT.Default_ArraySize))
                     {
                         len = buffer.Length - buf.FilePosition;
-                        byte[] MidBufferChunk = SubByteArray(buf.TaskID, buffer, len);
-                        buf.Data = ClsConstClass.Combine_Download(buf.Data, MidBufferChunk);
+                        byte[] ChunkData = SubByteArray(buf.TaskID, buffer, len);
+                        buf.Data = ClsConstClass.Combine_Download(buf.Data, ChunkData);
                         DownloadChunk chunk = new DownloadChunk();
-                        chunk.Data = MidBufferChunk;
+                        chunk.Data = ChunkData;
                         chunk.EndOfFile = buf.Status;
                         return chunk;
                     }
                     else
                     {
                         len = ClsConstClass.Default_ArraySize;
-                        byte[] MidBufferChunk = SubByteArray(buf.TaskID, buffer, len);
-                        buf.Data = ClsConstClass.Combine_Download(buf.Data, MidBufferChunk);
+                        byte[] ChunkData = SubByteArray(buf.TaskID, buffer, len);
+                        buf.Data = ClsConstClass.Combine_Download(buf.Data, ChunkData);
                         DownloadChunk chunk = new DownloadChunk();
-                        chunk.Data = MidBufferChunk;
+                        chunk.Data = ChunkData;
                         chunk.EndOfFile = true;
                         return chunk;
                     }
