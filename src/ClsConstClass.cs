@@ -206,11 +206,11 @@ namespace SelmeLor
         // HomeTrans.Status
         public const int HomeTrans_Allotted = 0;
         public const int HomeTrans_Finished = 1;
-        public const int HoneTrans_Error = 2;
+        public const int HomeTrans_Error = 2;
         // HomeTrans.Active
         public const int HomeTrans_Active = 0;
         public const int HomeTrans_CalledBack = 1;
-        public const int HoneTrans_Over = 2;
+        public const int HomeTrans_Over = 2;
 
         public static BufferList<ClsHTBuffer> LstHTBuffer = new BufferList<ClsHTBuffer>();
         public static BufferList<ClsHTDocDownloadBuffer> LstDocBuffer = new BufferList<ClsHTDocDownloadBuffer>();

@@ -404,7 +404,7 @@ namespace SelmeLor
             HomeTran ht = db.HomeTrans.SingleOrDefault(b => b.TaskID == TaskID && b.Active == ClsConstClassHT.HomeTrans_Active);
             if (ht != null)
             {
-                ht.Status = ClsConstClassHT.HoneTrans_Error;
+                ht.Status = ClsConstClassHT.HomeTrans_Error;
                 db.SaveChanges();
             }
         }
@@ -1025,7 +1025,7 @@ namespace SelmeLor
                         if (ht != null)
                         {
                             ht.Status = ClsConstClassHT.HomeTrans_Finished;
-                            ht.Active = ClsConstClassHT.HoneTrans_Over;
+                            ht.Active = ClsConstClassHT.HomeTrans_Over;
                             db.SaveChanges();
                         }
                         return Update_Inhouse(TaskID, Demo, Acc_) == 1;

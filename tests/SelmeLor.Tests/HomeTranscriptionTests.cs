@@ -122,7 +122,7 @@ namespace SelmeLor.Tests
             Assert.True(chunk.EndOfFile);
             Assert.Empty(chunk.Data);
             Assert.Equal("", Service.EndAudioDownload(1));
-            using (var db = Db()) Assert.Equal(ClsConstClassHT.HoneTrans_Error, db.HomeTrans.Single(x => x.UserID == mls.ID).Status);
+            using (var db = Db()) Assert.Equal(ClsConstClassHT.HomeTrans_Error, db.HomeTrans.Single(x => x.UserID == mls.ID).Status);
         }
 
         // ---------- 3. HT document download ----------
@@ -173,7 +173,7 @@ namespace SelmeLor.Tests
             using (var db = Db())
             {
                 HomeTran ht = db.HomeTrans.Single();
-                Assert.Equal(new int?[] { ClsConstClassHT.HomeTrans_Finished, ClsConstClassHT.HoneTrans_Over }, new[] { ht.Status, ht.Active });
+                Assert.Equal(new int?[] { ClsConstClassHT.HomeTrans_Finished, ClsConstClassHT.HomeTrans_Over }, new[] { ht.Status, ht.Active });
                 InhouseWorkFlow flow = db.InhouseWorkFlows.Single();
                 Assert.Equal(new int?[] { ClsConstClass.ReadyFor_QA, mls.ID, 0 }, new[] { flow.WorkStatus, flow.MLS, flow.HomeTrans });
                 Assert.Equal(new object[] { "New Name", "NEW1", 42.5m }, new object[] { flow.PatientName, flow.MRN, flow.MLSLC });
