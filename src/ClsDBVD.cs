@@ -28,7 +28,7 @@ namespace SelmeLor
         public List<VendorUsers> GetAllVendorUsers(int VendorID)
         {
             WELDETECEntities db = new WELDETECEntities();
-         List<VendorUsers> objUserCount = db.Users.Where(b => b.VendorID == VendorID).Select(a => new
+         List<VendorUsers> lstVendorUsers = db.Users.Where(b => b.VendorID == VendorID).Select(a => new
             {
                 a.ID,
                 a.Name,
@@ -47,7 +47,7 @@ namespace SelmeLor
                 Target = a.Target.Value,
                 Status = a.Status == 0 ? "ACTIVE" : "DELETED"
             }).ToList();
-            return objUserCount;
+            return lstVendorUsers;
         }
         public List<VendorUsers> AddVendor(VendorUsers objVendorUser, int Vendor, int inputType)
         {
@@ -110,7 +110,7 @@ namespace SelmeLor
                 db.SaveChanges();
             }
             catch { throw; }
-           List<VendorUsers> objUserCount = db.Users.Where(b => b.VendorID == Vendor).Select(a => new
+           List<VendorUsers> lstVendorUsers = db.Users.Where(b => b.VendorID == Vendor).Select(a => new
             {
                 a.ID,
                 a.Name,
@@ -129,7 +129,7 @@ namespace SelmeLor
                 Target = a.Target.Value,
                 Status = a.Status == 0 ? "ACTIVE" : "DELETED"
             }).ToList();
-            return objUserCount;
+            return lstVendorUsers;
         }
         public List<VendorUsers> DeleteVendorUser(int UserID, int Vendor)
         {
@@ -144,7 +144,7 @@ namespace SelmeLor
                 db.SaveChanges();
             }
             catch { throw; }
-          List<VendorUsers> objUserCount = db.Users.Where(b => b.VendorID == Vendor).Select(a => new
+          List<VendorUsers> lstVendorUsers = db.Users.Where(b => b.VendorID == Vendor).Select(a => new
             {
                 a.ID,
                 a.Name,
@@ -163,7 +163,7 @@ namespace SelmeLor
                 Target = a.Target.Value,
                 Status = a.Status == 0 ? "ACTIVE" : "DELETED"
             }).ToList();
-            return objUserCount;
+            return lstVendorUsers;
         }
     }
 
