@@ -20,7 +20,7 @@ namespace SelmeLor
             var qUser = db.Users.Where(x => x.VendorID == VendorID);
             // Name lookups stay inside the query; a missing user yields null rather than dropping
             // the file.
-            var qUsers = db.OutSourceds.Where(a => a.Date >= DtStart && a.Date <= DtEnd && a.VendorID == VendorID && a.FileName.Contains(SearchStr)).Select(v => new
+            var lstFiles = db.OutSourceds.Where(a => a.Date >= DtStart && a.Date <= DtEnd && a.VendorID == VendorID && a.FileName.Contains(SearchStr)).Select(v => new
             {
                 TaskID = v.TaskID,
                 Date = v.Date,
@@ -40,7 +40,7 @@ namespace SelmeLor
                 QC = b.QCName,
                 Status = b.Status
             }).ToList();
-            return qUsers;
+            return lstFiles;
         }
         public List<VendorUsersAllotment> GetAllotmentUsers(int VendorID, int Type)
         {
