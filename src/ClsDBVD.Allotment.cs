@@ -51,9 +51,9 @@ namespace SelmeLor
             {
                 var Users = db.Users.Where(x => x.ID == UserID && x.VendorID == vendorID).ToList();
                 if (Users.Count() == 0) return;
-                foreach (var LstID in LstOsid)
+                foreach (var Osid in LstOsid)
                 {
-                    var Outsourced = db.OutSourceds.Where(a => a.OSID == LstID.OSID && a.VendorID == vendorID).ToList();
+                    var Outsourced = db.OutSourceds.Where(a => a.OSID == Osid.OSID && a.VendorID == vendorID).ToList();
                     if (Outsourced.Count() > 0)
                     {
 
@@ -73,7 +73,7 @@ namespace SelmeLor
                             Active = ClsConstClassVD.Active,
                         };
                         db.OutTrans.Add(Alloted);
-                        var OSUpdate = db.OutSourceds.SingleOrDefault(b => b.OSID == LstID.OSID);
+                        var OSUpdate = db.OutSourceds.SingleOrDefault(b => b.OSID == Osid.OSID);
                         if (OSUpdate != null)
                         {
                             OSUpdate.Allotted = ClsConstClassVD.Alloted;

@@ -18,9 +18,9 @@ namespace SelmeLor
             OutSourced outSourceddt;
             int roleId = 0;
 
-            foreach (VendorAllotOSID LstID in LstOsid)
+            foreach (VendorAllotOSID Osid in LstOsid)
             {
-                int userID = 0; OutTransdt = dbcontect.OutTrans.Where(a => a.OSID == LstID.OSID
+                int userID = 0; OutTransdt = dbcontect.OutTrans.Where(a => a.OSID == Osid.OSID
                 && a.VendorID == vendorID && a.Active == 0
                 && a.Status != ClsConstClassVD.Finished).FirstOrDefault();
                 if (OutTransdt != null)
@@ -32,7 +32,7 @@ namespace SelmeLor
                         userID = userdt.ID;
                         roleId = userdt.Role.Value;
                         OutTransdt.Active = ClsConstClassVD.Inactive;
-                        outSourceddt = dbcontect.OutSourceds.SingleOrDefault(b => b.OSID == LstID.OSID
+                        outSourceddt = dbcontect.OutSourceds.SingleOrDefault(b => b.OSID == Osid.OSID
                         && b.Status == 0);
                         if (outSourceddt != null)
                         {
