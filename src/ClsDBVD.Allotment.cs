@@ -57,7 +57,7 @@ namespace SelmeLor
                     if (Outsourced.Count() > 0)
                     {
 
-                        var Alloted = new OutTran
+                        var Allotment = new OutTran
                         {
                             OSID = Outsourced.First().OSID,
                             VendorID = vendorID,
@@ -72,7 +72,7 @@ namespace SelmeLor
                             Status = 0,
                             Active = ClsConstClassVD.Active,
                         };
-                        db.OutTrans.Add(Alloted);
+                        db.OutTrans.Add(Allotment);
                         var OSUpdate = db.OutSourceds.SingleOrDefault(b => b.OSID == Osid.OSID);
                         if (OSUpdate != null)
                         {
