@@ -69,7 +69,7 @@ namespace SelmeLor
                             FileName = Outsourced.First().FileName,
                             Duration = Outsourced.First().Duration,
                             Priority = Outsourced.First().Priority,
-                            Status = 0,
+                            Status = ClsConstClassVD.OutTrans_Allotted,
                             Active = ClsConstClassVD.Active,
                         };
                         db.OutTrans.Add(Allotment);

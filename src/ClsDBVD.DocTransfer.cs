@@ -92,7 +92,7 @@ namespace SelmeLor
 
             int RoleID = Extensions.ToInt(_dbContext.Users.Where(x => x.ID == UserID).Select(p => p.Role).FirstOrDefault());
 
-            var TransAllotted = _dbContext.OutTrans.SingleOrDefault(b => b.TaskID == TaskId && b.Active == ClsConstClassVD.OutTrans_Allotted);
+            var TransAllotted = _dbContext.OutTrans.SingleOrDefault(b => b.TaskID == TaskId && b.Active == ClsConstClassVD.OutTrans_Active);
             if (TransAllotted != null)
             {
                 var StCheck = Get_FileStatus(TaskId, UserID);

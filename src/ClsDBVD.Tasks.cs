@@ -21,7 +21,7 @@ namespace SelmeLor
             foreach (VendorAllotOSID Osid in LstOsid)
             {
                 int userID = 0; OutTransdt = dbcontect.OutTrans.Where(a => a.OSID == Osid.OSID
-                && a.VendorID == vendorID && a.Active == 0
+                && a.VendorID == vendorID && a.Active == ClsConstClassVD.OutTrans_Active
                 && a.Status != ClsConstClassVD.Finished).FirstOrDefault();
                 if (OutTransdt != null)
                 {
