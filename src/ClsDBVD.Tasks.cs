@@ -85,18 +85,14 @@ namespace SelmeLor
 
         public HTTask[] GetVDTasks(int UserID)
         {
-            WELDETECEntities db = new WELDETECEntities();
-            List<HTTask> LstFiles = new List<HTTask>();
-            LstFiles = GetVDFiles(UserID);
-            HTTask[] arrFiles = LstFiles.ToArray();
-            return arrFiles;
+            return GetVDFiles(UserID).ToArray();
         }
 
 
         public List<HTTask> GetVDFiles(int UserID)
         {
             WELDETECEntities db = new WELDETECEntities();
-            List<HTTask> transcriptionsList = new List<HTTask>();
+            List<HTTask> transcriptionsList;
 
             var qry = from H in db.OutTrans
                       join I in db.InhouseWorkFlows on H.TaskID equals I.TaskID
