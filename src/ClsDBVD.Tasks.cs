@@ -297,7 +297,7 @@ namespace SelmeLor
             Transcription t;
             string folder;
             string path;
-            string filePath, fileName;
+            string baseName;
             System.IO.DirectoryInfo dir;
             System.IO.FileInfo[] files;
             string file, fileNM;
@@ -315,10 +315,10 @@ namespace SelmeLor
 
             folder = t.Folder;
             path = ClsConstClass.path_Download + folder + "\\Doc\\";
-            filePath = Path.GetFileNameWithoutExtension(t.FileName);
+            baseName = Path.GetFileNameWithoutExtension(t.FileName);
 
             dir = new System.IO.DirectoryInfo(path);
-            files = dir.GetFiles(filePath + ".*");
+            files = dir.GetFiles(baseName + ".*");
 
             file = ""; fileNM = ""; fileSize = 0;
             foreach (var fileInfo in files)
