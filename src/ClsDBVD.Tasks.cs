@@ -310,7 +310,6 @@ namespace SelmeLor
                 ClsConstClassVD.LstDocBuffer.Remove(ClsConstClassVD.LstDocBuffer.Where(a => a.TaskID == TaskID).FirstOrDefault());
 
 
-            t = new Transcription();
             t = Get_Transcription(TaskID);
 
             folder = t.Folder;
