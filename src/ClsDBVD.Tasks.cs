@@ -300,7 +300,7 @@ namespace SelmeLor
             string baseName;
             System.IO.DirectoryInfo dir;
             System.IO.FileInfo[] files;
-            string file, fileNM;
+            string docPath, docName;
             long fileSize;
 
 
@@ -319,15 +319,15 @@ namespace SelmeLor
             dir = new System.IO.DirectoryInfo(path);
             files = dir.GetFiles(baseName + ".*");
 
-            file = ""; fileNM = ""; fileSize = 0;
+            docPath = ""; docName = ""; fileSize = 0;
             foreach (var fileInfo in files)
             {
-                file = fileInfo.FullName;
-                fileNM = fileInfo.Name;
+                docPath = fileInfo.FullName;
+                docName = fileInfo.Name;
                 fileSize = fileInfo.Length;
             }
 
-            t.FileName = Path.GetFileNameWithoutExtension(fileNM);
+            t.FileName = Path.GetFileNameWithoutExtension(docName);
             t.FileSize = fileSize;
 
 
@@ -335,7 +335,7 @@ namespace SelmeLor
             {
                 TaskID = TaskID,
                 FileName = t.FileName,
-                FilePath = file,
+                FilePath = docPath,
                 Folder = t.Folder,
                 FilePosition = 0,
                 Data = new byte[0],
