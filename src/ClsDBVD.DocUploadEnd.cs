@@ -132,36 +132,36 @@ namespace SelmeLor
             {
                 if (ClsConstClassVD.LstVDBuffer.Where(a => (a.TaskID == TaskID)).Any())
                 {
-                    ClsVDBuffer s = ClsConstClassVD.LstVDBuffer.Where(a => (a.TaskID == TaskID)).FirstOrDefault();
+                    ClsVDBuffer upload = ClsConstClassVD.LstVDBuffer.Where(a => (a.TaskID == TaskID)).FirstOrDefault();
 
 
                     // Any role that is not MLS, QA or QC is filed under the QC2 folder.
-                    string R = "";
+                    string roleFolder = "";
 
                     if (Role == ClsConstClass.MLS)
                     {
-                        R = "MLS";
+                        roleFolder = "MLS";
                     }
                     else if (Role == ClsConstClass.QA)
                     {
-                        R = "QA";
+                        roleFolder = "QA";
                     }
                     else if (Role == ClsConstClass.QC)
                     {
-                        R = "QC";
+                        roleFolder = "QC";
                     }
                     else
                     {
-                        R = "QC2";
+                        roleFolder = "QC2";
                     }
 
-                    string user = GetUser(s.UserID);
+                    string user = GetUser(upload.UserID);
                     // Example: HTpath_ "D:\HT", folder "F1", role QA and user "ann" give
                     // "D:\HT\F1\QA\ann". If the user is not found the name is empty and the path
                     // ends at the role folder.
-                    string path = ClsConstClass.HTpath_ + "\\" + Folder + "\\" + R + "\\" + user;
+                    string path = ClsConstClass.HTpath_ + "\\" + Folder + "\\" + roleFolder + "\\" + user;
                     if (!Directory.Exists(path)) Directory.CreateDirectory(path);
-                    File.WriteAllBytes(path + "\\" + FileName, s.Buffer);
+                    File.WriteAllBytes(path + "\\" + FileName, upload.Buffer);
                 }
             }
             catch
