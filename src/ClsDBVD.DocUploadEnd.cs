@@ -47,8 +47,8 @@ namespace SelmeLor
                         // The stored extension is always replaced, so "report.txt" is written as
                         // "report.doc".
                         FileName = Path.GetFileNameWithoutExtension(FileName) + ".doc";
-                        string wb_doc = path + "\\" + FileName;
-                        File.WriteAllBytes(wb_doc, ClsConstClassVD.LstVDBuffer.Where(a => (a.TaskID == TaskID)).Select(a => a.Buffer).FirstOrDefault());
+                        string docPath = path + "\\" + FileName;
+                        File.WriteAllBytes(docPath, ClsConstClassVD.LstVDBuffer.Where(a => (a.TaskID == TaskID)).Select(a => a.Buffer).FirstOrDefault());
 
                         #region Assign folder redirection
 
@@ -64,11 +64,11 @@ namespace SelmeLor
                         // SingleOrDefault throws when more than one active row exists. The outer
                         // catch then returns false even though the .doc file has already been
                         // written.
-                        OutTran Ssc = db.OutTrans.Where(b => ((b.TaskID == TaskID) && (b.Active == ClsConstClassVD.OutTrans_Active))).SingleOrDefault();
-                        if (Ssc != null)
+                        OutTran outTran = db.OutTrans.Where(b => ((b.TaskID == TaskID) && (b.Active == ClsConstClassVD.OutTrans_Active))).SingleOrDefault();
+                        if (outTran != null)
                         {
-                            Ssc.Status = ClsConstClassVD.OutTrans_Finished;
-                            Ssc.Active = ClsConstClassVD.OutTrans_Over;
+                            outTran.Status = ClsConstClassVD.OutTrans_Finished;
+                            outTran.Active = ClsConstClassVD.OutTrans_Over;
                             db.SaveChanges();
                         }
                         #endregion
