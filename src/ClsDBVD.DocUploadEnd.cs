@@ -31,8 +31,7 @@ namespace SelmeLor
                     {
                         int UserID = ClsConstClassVD.LstVDBuffer.Where(a => (a.TaskID == TaskID)).Select(a => a.UserID).FirstOrDefault();
                         int UserRole = GetUserRole(UserID); //Role = MLS,QA	QC
-                        DataTable dt_File_Info = new DataTable();
-                        dt_File_Info = GetFileInfo(TaskID);    //Gets File Name and Folder Name
+                        DataTable dt_File_Info = GetFileInfo(TaskID);    //Gets File Name and Folder Name
                         if (dt_File_Info.Rows.Count == 0)
                         {
                             return false;
