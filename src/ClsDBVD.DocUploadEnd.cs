@@ -368,9 +368,6 @@ namespace SelmeLor
 
         public CancelInfo[] GetCancelledOT(CancelInfo[] ActiveTasks)
         {
-            DateTime st = ClsConstClass.AbsoluteStart(DateTime.Today.AddDays(-10));
-            DateTime ed = ClsConstClass.AbsoluteEnd(DateTime.Today);
-
             // The IDs are copied into an array so Contains can be translated into a SQL IN list.
             // An empty input gives an empty result.
             long[] HTIDs = new long[ActiveTasks.Count()];
