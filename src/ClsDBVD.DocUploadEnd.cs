@@ -376,9 +376,9 @@ namespace SelmeLor
                 HTIDs[i] = ActiveTasks[i].HTID;
             }
 
-            WELDETECEntities k = new WELDETECEntities();
+            WELDETECEntities db = new WELDETECEntities();
             // Only jobs called back from outsourcing are returned, each carrying just its ID.
-            List<CancelInfo> info = k.OutTrans.Where(x => x.Active == ClsConstClassVD.OutTrans_CalledBack && HTIDs.Contains(x.OTID)).
+            List<CancelInfo> info = db.OutTrans.Where(x => x.Active == ClsConstClassVD.OutTrans_CalledBack && HTIDs.Contains(x.OTID)).
             Select(a => new CancelInfo { HTID = a.OTID }).ToList();
 
             return info.ToArray();
@@ -387,13 +387,13 @@ namespace SelmeLor
         public int Is_ValidUploadCheck_VD(long TaskID, int UserID, int UserType) // UserType = MLS, QA, QC, QC2
         {
             WELDETECEntities weldetec = new WELDETECEntities();
-            InhouseWorkFlow k = weldetec.InhouseWorkFlows.Where(b => b.TaskID == TaskID).SingleOrDefault();
-            if (k != null)
+            InhouseWorkFlow workFlow = weldetec.InhouseWorkFlows.Where(b => b.TaskID == TaskID).SingleOrDefault();
+            if (workFlow != null)
             {
                 // MLS and QA uploads are both accepted while the job waits for either MLS or QA.
                 if (UserType == ClsConstClass.MLS || UserType == ClsConstClass.QA)
                 {
-                    if (k.WorkStatus == ClsConstClass.ReadyFor_MLS || k.WorkStatus == ClsConstClass.ReadyFor_QA)
+                    if (workFlow.WorkStatus == ClsConstClass.ReadyFor_MLS || workFlow.WorkStatus == ClsConstClass.ReadyFor_QA)
                     {
                         return ClsConstClass.Upload_Check_Success;
                     }
@@ -404,7 +404,7 @@ namespace SelmeLor
                 }
                 else if (UserType == ClsConstClass.QC)
                 {
-                    if (k.WorkStatus == ClsConstClass.ReadyFor_QC)
+                    if (workFlow.WorkStatus == ClsConstClass.ReadyFor_QC)
                     {
                         return ClsConstClass.Upload_Check_Success;
                     }
@@ -415,7 +415,7 @@ namespace SelmeLor
                 }
                 else if (UserType == ClsConstClass.QC2)
                 {
-                    if (k.WorkStatus == ClsConstClass.ReadyFor_QC2)
+                    if (workFlow.WorkStatus == ClsConstClass.ReadyFor_QC2)
                     {
                         return ClsConstClass.Upload_Check_Success;
                     }
