@@ -340,10 +340,10 @@ namespace SelmeLor
                 // The task is marked Ready only when the workflow reaches Finished.
                 if (Status == ClsConstClassHT.Finished)
                 {
-                    var s = weldetec.Tasks.Where(b => b.TaskID == TaskID).SingleOrDefault();
-                    if (s != null)
+                    var task = weldetec.Tasks.Where(b => b.TaskID == TaskID).SingleOrDefault();
+                    if (task != null)
                     {
-                        s.status = ClsConstClassHT.Ready;
+                        task.status = ClsConstClassHT.Ready;
                     }
                 }
 
