@@ -222,89 +222,89 @@ namespace SelmeLor
             }
 
             WELDETECEntities weldetec = new WELDETECEntities();
-            OutSourced c = weldetec.OutSourceds.Where(b => b.TaskID == TaskID).SingleOrDefault();
-            if (c != null)
+            OutSourced outSourced = weldetec.OutSourceds.Where(b => b.TaskID == TaskID).SingleOrDefault();
+            if (outSourced != null)
             {
                 // These OutSourced changes are saved only by the SaveChanges call further down,
                 // which is reached only when an InhouseWorkFlow row exists.
-                c.Allotted = ClsConstClassVD.NotAlloted;
-                c.WorkStatus = Status;
+                outSourced.Allotted = ClsConstClassVD.NotAlloted;
+                outSourced.WorkStatus = Status;
                 if (UserType == ClsConstClassVD.MLS)
                 {
-                    c.MLS = UserID;
-                    c.MLSLC = Demo.LC;
+                    outSourced.MLS = UserID;
+                    outSourced.MLSLC = Demo.LC;
                 }
                 else if (UserType == ClsConstClassVD.QA)
                 {
                     // When the same user did both MLS and QA, both sets of stamps are refreshed
                     // with this upload's line count.
-                    if (c.MLS == UserID)
+                    if (outSourced.MLS == UserID)
                     {
-                        c.MLS = UserID;
-                        c.MLSLC = Demo.LC;
-                        c.QA = UserID;
-                        c.QALC = Demo.LC;
+                        outSourced.MLS = UserID;
+                        outSourced.MLSLC = Demo.LC;
+                        outSourced.QA = UserID;
+                        outSourced.QALC = Demo.LC;
                     }
                     else
                     {
-                        c.QA = UserID;
-                        c.QALC = Demo.LC;
+                        outSourced.QA = UserID;
+                        outSourced.QALC = Demo.LC;
                     }
                 }
                 else if (UserType == ClsConstClassVD.QC)
                 {
-                    c.QC = UserID;
-                    c.QCLC = Demo.LC;
+                    outSourced.QC = UserID;
+                    outSourced.QCLC = Demo.LC;
                 }
             }
 
-            InhouseWorkFlow x = weldetec.InhouseWorkFlows.Where(b => b.TaskID == TaskID).SingleOrDefault();
-            if (x != null)
+            InhouseWorkFlow workFlow = weldetec.InhouseWorkFlows.Where(b => b.TaskID == TaskID).SingleOrDefault();
+            if (workFlow != null)
             {
-                x.PatientName = Demo.PatientName;
-                x.DOB = Demo.DOB;
-                x.MRN = Demo.MRN;
-                x.DictatorInitials = Demo.DictatorInitials;
+                workFlow.PatientName = Demo.PatientName;
+                workFlow.DOB = Demo.DOB;
+                workFlow.MRN = Demo.MRN;
+                workFlow.DictatorInitials = Demo.DictatorInitials;
                 // The job is released here: not in use, not allotted, autosave cleared. This lets
                 // the next stage pick it up.
-                x.Inuse = ClsConstClassVD.NotInuse;
-                x.Allotted = ClsConstClassVD.NotAlloted;
-                x.AutoSaved = ClsConstClassVD.AutoSaved_No;
-                x.HomeTrans = ClsConstClassVD.NotAlloted;
-                x.AutoSavedUser = 0;
-                x.WorkStatus = Status;
+                workFlow.Inuse = ClsConstClassVD.NotInuse;
+                workFlow.Allotted = ClsConstClassVD.NotAlloted;
+                workFlow.AutoSaved = ClsConstClassVD.AutoSaved_No;
+                workFlow.HomeTrans = ClsConstClassVD.NotAlloted;
+                workFlow.AutoSavedUser = 0;
+                workFlow.WorkStatus = Status;
                 if (UserType == ClsConstClassVD.MLS)
                 {
-                    x.MLS = UserID;
-                    x.MLSLC = Demo.LC;
-                    x.MLSDate = DateTime.Now;
+                    workFlow.MLS = UserID;
+                    workFlow.MLSLC = Demo.LC;
+                    workFlow.MLSDate = DateTime.Now;
 
                 }
                 else if (UserType == ClsConstClassVD.QA)
                 {
-                    if (c.MLS == UserID)
+                    if (outSourced.MLS == UserID)
                     {
-                        x.MLS = UserID;
-                        x.MLSLC = Demo.LC;
-                        x.MLSDate = DateTime.Now;
+                        workFlow.MLS = UserID;
+                        workFlow.MLSLC = Demo.LC;
+                        workFlow.MLSDate = DateTime.Now;
 
-                        x.QA = UserID;
-                        x.QALC = Demo.LC;
-                        x.QADate = DateTime.Now;
+                        workFlow.QA = UserID;
+                        workFlow.QALC = Demo.LC;
+                        workFlow.QADate = DateTime.Now;
                     }
                     else
                     {
-                        x.QA = UserID;
-                        x.QALC = Demo.LC;
-                        x.QADate = DateTime.Now;
+                        workFlow.QA = UserID;
+                        workFlow.QALC = Demo.LC;
+                        workFlow.QADate = DateTime.Now;
 
                     }
                 }
                 else if (UserType == ClsConstClassVD.QC)
                 {
-                    x.QC = UserID;
-                    x.QCLC = Demo.LC;
-                    x.QCDate = DateTime.Now;
+                    workFlow.QC = UserID;
+                    workFlow.QCLC = Demo.LC;
+                    workFlow.QCDate = DateTime.Now;
                 }
 
                 int AuditorID = 0;
@@ -316,13 +316,13 @@ namespace SelmeLor
                 {
                     if (UserType == ClsConstClassHT.QC)
                     {
-                        AuditorID = Extensions.ToInt(x.QA);
+                        AuditorID = Extensions.ToInt(workFlow.QA);
                         AuditType = ClsConstClassHT.QA;
                     }
 
                     HomeTransAudit HA = new HomeTransAudit();
                     HA.TaskID = TaskID;
-                    HA.FileName = x.FileName;
+                    HA.FileName = workFlow.FileName;
                     HA.Date = DateTime.Now;
                     HA.AuditType = AuditType;
                     HA.UserID = AuditorID;
