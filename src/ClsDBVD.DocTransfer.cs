@@ -321,9 +321,9 @@ namespace SelmeLor
 
         public void Download_LocalVDDoc(string filename, string folder, byte[] Data)
         {
-            var fileExt = filename.LastIndexOf(".");
-            if (fileExt >= 0)
-                filename = filename.Substring(0, fileExt);
+            var dotIndex = filename.LastIndexOf(".");
+            if (dotIndex >= 0)
+                filename = filename.Substring(0, dotIndex);
 
             var folderPath = ClsConstClass.TEST_PATH_HT_DOC + "\\" + folder;
 
