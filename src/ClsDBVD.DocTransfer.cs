@@ -115,14 +115,14 @@ namespace SelmeLor
             int UsrRole = GetUserRole(UsrID);
             var _dbContext = new WELDETECEntities();
             bool FileStatus = false;
-            var Status = _dbContext.InhouseWorkFlows.SingleOrDefault(b => b.TaskID == TskID);
-            if (Status != null)
+            var WorkFlow = _dbContext.InhouseWorkFlows.SingleOrDefault(b => b.TaskID == TskID);
+            if (WorkFlow != null)
             {
-                var OutStatus = _dbContext.OutSourceds.SingleOrDefault(x => x.TaskID == TskID);
-                if (OutStatus != null)
+                var OutSource = _dbContext.OutSourceds.SingleOrDefault(x => x.TaskID == TskID);
+                if (OutSource != null)
                 {
-                    SourceWork = Status.WorkStatus.Value;
-                    FileWork = OutStatus.WorkStatus.Value;
+                    SourceWork = WorkFlow.WorkStatus.Value;
+                    FileWork = OutSource.WorkStatus.Value;
 
                     if (UsrRole == ClsConstClassVD.MLS)
                     {
