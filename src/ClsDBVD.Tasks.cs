@@ -227,42 +227,42 @@ namespace SelmeLor
         public ClsAudioChunkResult SubByteArray(byte[] byteArray, long len, int position)
         {
             ClsAudioChunkResult reslt = new ClsAudioChunkResult();
-            byte[] arry;
+            byte[] chunk;
 
             if (position < byteArray.Length)
             {
 
                 if (byteArray.Length >= position + ClsConstClassHT.Default_ArraySize)
                 {
-                    arry = new byte[len];
-                    Array.Copy(byteArray, position, arry, 0, len);
+                    chunk = new byte[len];
+                    Array.Copy(byteArray, position, chunk, 0, len);
                     if (byteArray.Length == position + ClsConstClassHT.Default_ArraySize)
                     {
-                        reslt.Data = arry;
+                        reslt.Data = chunk;
                         reslt.EndofFile = true;
                     }
                     else
                     {
-                        reslt.Data = arry;
+                        reslt.Data = chunk;
                         reslt.EndofFile = false;
                     }
                     return reslt;
                 }
                 else
                 {
-                    long Len1 = byteArray.Length - position;
-                    arry = new byte[Len1];
-                    Array.Copy(byteArray, position, arry, 0, Len1);
+                    long remaining = byteArray.Length - position;
+                    chunk = new byte[remaining];
+                    Array.Copy(byteArray, position, chunk, 0, remaining);
                     //If Desired Length is greater than Array Length
-                    reslt.Data = arry;
+                    reslt.Data = chunk;
                     reslt.EndofFile = true;
                     return reslt;
                 }
             }
             else
             {
-                arry = new byte[0];
-                reslt.Data = arry;
+                chunk = new byte[0];
+                reslt.Data = chunk;
                 reslt.EndofFile = true;
                 return reslt;
             }
