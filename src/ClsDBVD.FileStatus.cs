@@ -12,18 +12,18 @@ namespace SelmeLor
     {
         public List<VendorFilesStatus> GetVendorFileStatus(int VendorID, int FileStatus, DateTime DtFrom, DateTime DtTo)
         {
-            WELDETECEntities bhs;
+            WELDETECEntities db;
             var DtStart = ClsConstClass.AbsoluteStart(DtFrom);
             var DtEnd = ClsConstClass.AbsoluteEnd(DtTo);
             List<VendorFilesStatus> lstVendorFilesStatus;
-            bhs = new WELDETECEntities();
+            db = new WELDETECEntities();
             // This query is deferred and is only composed into the projection below. Filtering on
             // VendorID means a user from another vendor never supplies a name.
-            var qUser = bhs.Users.Where(x => x.VendorID == VendorID);
+            var qUser = db.Users.Where(x => x.VendorID == VendorID);
             // FileStatus 0 means no stage filter, and any other value keeps only rows whose
             // WorkStatus equals it. The name lookups run as subqueries on the database, so a
             // missing user gives a null name instead of dropping the row.
-            lstVendorFilesStatus = (from a in bhs.OutSourceds
+            lstVendorFilesStatus = (from a in db.OutSourceds
                       where a.Date >= DtStart && a.Date <= DtEnd && a.VendorID == VendorID
                       && (FileStatus != 0 ? a.WorkStatus == FileStatus : true)
                              select new
