@@ -124,12 +124,12 @@ namespace SelmeLor
 
             if (outTran != null && UserID == outTran.UserID)
             {
-                Task ta = db.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
-                if (ta != null)
+                Task task = db.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
+                if (task != null)
                 {
                     AudioInfo audio = new AudioInfo();
-                    audio.FileName = ta.fileName;
-                    audio.FileSize = ta.fileSize.Value;
+                    audio.FileName = task.fileName;
+                    audio.FileSize = task.fileSize.Value;
                     return audio;
                 }
                 else
