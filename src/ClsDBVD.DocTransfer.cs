@@ -28,14 +28,14 @@ namespace SelmeLor
             }
             if (Recordinfos.DictatorInitials != "")
             {
-                var Dictation = _dbContext.FolderRules.SingleOrDefault(x => x.Initials == Recordinfos.DictatorInitials);
-                if (Dictation != null)
+                var Rule = _dbContext.FolderRules.SingleOrDefault(x => x.Initials == Recordinfos.DictatorInitials);
+                if (Rule != null)
                 {
                     Recordinfos = new
                     {
                         Recordinfos.TaskID,
                         Recordinfos.DictatorInitials,
-                        DictatorFolder = Dictation.Folder
+                        DictatorFolder = Rule.Folder
                     };
                 }
             }
@@ -63,7 +63,7 @@ namespace SelmeLor
                 DictatorFolder_ = (x.DictatorFolder),
                 FileSize_ = (0)
             });
-            var lst = TransList.Select(x => new Transcription
+            var transcription = TransList.Select(x => new Transcription
             {
                 FileName = x.FileName_,
                 File_Date = x.FileDate_,
@@ -77,7 +77,7 @@ namespace SelmeLor
                 Dictator_Folder = (x.DictatorFolder_),
                 FileSize = x.FileSize_
             }).FirstOrDefault();
-            return lst;
+            return transcription;
         }
         #endregion
 
