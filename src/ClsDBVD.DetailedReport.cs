@@ -53,7 +53,7 @@ namespace SelmeLor
                     // Slno is 1-based in result order, so three rows are numbered 1, 2, 3. No
                     // ordering is applied, so the numbering follows whatever order the database
                     // returns.
-                    var ss = v.Select((a, index) => new VendorDetailedReport()
+                    var report = v.Select((a, index) => new VendorDetailedReport()
                     {
                         Slno = index + 1,
                         Date = a.Date.Value.ToString("dd/MM/yyyy"),
@@ -62,7 +62,7 @@ namespace SelmeLor
                         Duration = a.Duration.GetValueOrDefault(),
                         LC = a.LC.GetValueOrDefault()
                     }).ToList();
-                    return ss;
+                    return report;
                 }
                 else if (Role==ClsConstClassVD.QA)
                 {
@@ -79,7 +79,7 @@ namespace SelmeLor
                         Duration = x.O.Duration,
                         LC = x.U.Role == ClsConstClassVD.MLS ? x.O.MLSLC : (x.U.Role == ClsConstClassVD.QA ? x.O.QALC : x.O.QCLC)
                     });
-                    var ss = v.Select((a, index) => new VendorDetailedReport()
+                    var report = v.Select((a, index) => new VendorDetailedReport()
                     {
                         Slno = index + 1,
                         Date = a.Date.Value.ToString("dd/MM/yyyy"),
@@ -88,7 +88,7 @@ namespace SelmeLor
                         Duration = a.Duration.GetValueOrDefault(),
                         LC = a.LC.GetValueOrDefault()
                     }).ToList();
-                    return ss;
+                    return report;
                 }
                 else
                 {
@@ -105,7 +105,7 @@ namespace SelmeLor
                         Duration = x.O.Duration,
                         LC = x.U.Role == ClsConstClassVD.MLS ? x.O.MLSLC : (x.U.Role == ClsConstClassVD.QA ? x.O.QALC : x.O.QCLC)
                     });
-                    var ss = v.Select((a, index) => new VendorDetailedReport()
+                    var report = v.Select((a, index) => new VendorDetailedReport()
                     {
                         Slno = index + 1,
                         Date = a.Date.Value.ToString("dd/MM/yyyy"),
@@ -114,7 +114,7 @@ namespace SelmeLor
                         Duration = a.Duration.GetValueOrDefault(),
                         LC = a.LC.GetValueOrDefault()
                     }).ToList();
-                    return ss;
+                    return report;
                 }
             }
             catch
