@@ -21,10 +21,10 @@ namespace SelmeLor
                 DictatorFolder = ""
             };
 
-            var InhouseStatus = _dbContext.InhouseWorkFlows.SingleOrDefault(b => b.TaskID == Recordinfos.TaskID);
-            if (InhouseStatus != null)
+            var WorkFlow = _dbContext.InhouseWorkFlows.SingleOrDefault(b => b.TaskID == Recordinfos.TaskID);
+            if (WorkFlow != null)
             {
-                Recordinfos = new { Recordinfos.TaskID, DictatorInitials = InhouseStatus.DictatorInitials, Recordinfos.DictatorFolder };
+                Recordinfos = new { Recordinfos.TaskID, DictatorInitials = WorkFlow.DictatorInitials, Recordinfos.DictatorFolder };
             }
             if (Recordinfos.DictatorInitials != "")
             {
