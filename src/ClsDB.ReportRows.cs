@@ -12,7 +12,7 @@ namespace SelmeLor
         /// Maps one department query row to a report line. TaskID, Date and QCLC must be non-null,
         /// or the .Value reads throw.
         /// </summary>
-        private static FRDepartmentReport GetDepartmentReport(bw<long?, int?, string, DateTime?, string, int?, string, string, string, string, string, decimal?, int?, string> a, int index)
+        private static FRDepartmentReport GetDepartmentReport(DepartmentReportRow<long?, int?, string, DateTime?, string, int?, string, string, string, string, string, decimal?, int?, string> a, int index)
         {
             FRDepartmentReport frdepartmentreport = new FRDepartmentReport();
             // The caller's index starts at 0, but row numbers start at 1.
@@ -43,7 +43,7 @@ namespace SelmeLor
         /// <summary>
         /// Maps a row the same way as GetDepartmentReport, with the same non-null needs.
         /// </summary>
-        private static FRDepartmentReport GetDepartmentReport2(bw<long?, int?, string, DateTime?, string, int?, string, string, string, string, string, decimal?, int?, string> a, int index)
+        private static FRDepartmentReport GetDepartmentReport2(DepartmentReportRow<long?, int?, string, DateTime?, string, int?, string, string, string, string, string, decimal?, int?, string> a, int index)
         {
             FRDepartmentReport frdepartmentreport = new FRDepartmentReport();
             frdepartmentreport.SLNO = index + 1;
@@ -65,7 +65,7 @@ namespace SelmeLor
         /// <summary>
         /// Maps a row the same way as GetDepartmentReport, with the same non-null needs.
         /// </summary>
-        private static FRDepartmentReport GetDepartmentReport3(bw<long?, int?, string, DateTime?, string, int?, string, string, string, string, string, decimal?, int?, string> a, int index)
+        private static FRDepartmentReport GetDepartmentReport3(DepartmentReportRow<long?, int?, string, DateTime?, string, int?, string, string, string, string, string, decimal?, int?, string> a, int index)
         {
             FRDepartmentReport frdepartmentreport = new FRDepartmentReport();
             frdepartmentreport.SLNO = index + 1;
@@ -88,7 +88,7 @@ namespace SelmeLor
         /// Maps one allotted or finished task to a duration report line. TaskID and Duration must
         /// be non-null.
         /// </summary>
-        private static ClsDurationReport GetDurationReport(cw<long?, string, decimal?, int?> a, int index)
+        private static ClsDurationReport GetDurationReport(DurationReportRow<long?, string, decimal?, int?> a, int index)
         {
             ClsDurationReport clsdurationreport = new ClsDurationReport();
             clsdurationreport.SLNO = index + 1;
@@ -111,7 +111,7 @@ namespace SelmeLor
         /// <summary>
         /// Maps one file row to an admin report line. Date must be non-null.
         /// </summary>
-        private static ClsAdminReport ADMINREPORT(cz<DateTime?, string, int?, string, int?> a, int index)
+        private static ClsAdminReport ADMINREPORT(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
         {
             ClsAdminReport clsadminReport = new ClsAdminReport();
             clsadminReport.SLNO = index + 1;
@@ -132,7 +132,7 @@ namespace SelmeLor
         /// <summary>
         /// Maps a row the same way as ADMINREPORT, with minutes and seconds read the same way.
         /// </summary>
-        private static ClsAdminReport ADMINREPORT2(cz<DateTime?, string, int?, string, int?> a, int index)
+        private static ClsAdminReport ADMINREPORT2(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
         {
             ClsAdminReport clsadminReport = new ClsAdminReport();
             clsadminReport.SLNO = index + 1;
@@ -149,7 +149,7 @@ namespace SelmeLor
         /// <summary>
         /// Maps a row the same way as ADMINREPORT, with minutes and seconds read the same way.
         /// </summary>
-        private static ClsAdminReport ADMINREPORT3(cz<DateTime?, string, int?, string, int?> a, int index)
+        private static ClsAdminReport ADMINREPORT3(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
         {
             ClsAdminReport clsadminReport = new ClsAdminReport();
             clsadminReport.SLNO = index + 1;

@@ -3,7 +3,7 @@ namespace SelmeLor
     /// <summary>
     /// Department report row, as projected by ClsDB.GetSummaryDepartment.
     /// </summary>
-    public class bw<TTaskID, THospitalID, THospital, TDate, TFileName, TDuration, TDepartment, TDictatorInitials, TPatientName, TMRN, TDOB, TQCLC, TWorkStatus, TClientNumber>
+    public class DepartmentReportRow<TTaskID, THospitalID, THospital, TDate, TFileName, TDuration, TDepartment, TDictatorInitials, TPatientName, TMRN, TDOB, TQCLC, TWorkStatus, TClientNumber>
     {
         public TTaskID TaskID { get; set; }
         public THospitalID HospitalID { get; set; }
@@ -24,7 +24,7 @@ namespace SelmeLor
     /// <summary>
     /// Duration report row.
     /// </summary>
-    public class cw<TTaskID, TFileName, TDuration, TStatus>
+    public class DurationReportRow<TTaskID, TFileName, TDuration, TStatus>
     {
         public TTaskID TaskID { get; set; }
         public TFileName FileName { get; set; }
@@ -35,7 +35,7 @@ namespace SelmeLor
     /// <summary>
     /// Admin report row.
     /// </summary>
-    public class cz<TDate, TFileName, TDuration, THospitalName, TWorkStatus>
+    public class AdminReportRow<TDate, TFileName, TDuration, THospitalName, TWorkStatus>
     {
         public TDate Date { get; set; }
         public TFileName FileName { get; set; }
