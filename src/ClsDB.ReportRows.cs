@@ -111,7 +111,7 @@ namespace SelmeLor
         /// <summary>
         /// Maps one file row to an admin report line. Date must be non-null.
         /// </summary>
-        private static ClsAdminReport ADMINREPORT(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
+        private static ClsAdminReport GetAdminReport(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
         {
             ClsAdminReport clsadminReport = new ClsAdminReport();
             clsadminReport.SLNO = index + 1;
@@ -130,9 +130,9 @@ namespace SelmeLor
         }
 
         /// <summary>
-        /// Maps a row the same way as ADMINREPORT, with minutes and seconds read the same way.
+        /// Maps a row the same way as GetAdminReport, with minutes and seconds read the same way.
         /// </summary>
-        private static ClsAdminReport ADMINREPORT2(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
+        private static ClsAdminReport GetAdminReport2(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
         {
             ClsAdminReport clsadminReport = new ClsAdminReport();
             clsadminReport.SLNO = index + 1;
@@ -147,9 +147,9 @@ namespace SelmeLor
         }
 
         /// <summary>
-        /// Maps a row the same way as ADMINREPORT, with minutes and seconds read the same way.
+        /// Maps a row the same way as GetAdminReport, with minutes and seconds read the same way.
         /// </summary>
-        private static ClsAdminReport ADMINREPORT3(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
+        private static ClsAdminReport GetAdminReport3(AdminReportRow<DateTime?, string, int?, string, int?> a, int index)
         {
             ClsAdminReport clsadminReport = new ClsAdminReport();
             clsadminReport.SLNO = index + 1;
