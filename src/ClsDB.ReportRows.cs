@@ -101,7 +101,7 @@ namespace SelmeLor
             // "01:30:30". The "hh" part shows only the hours within a day and drops whole days, so
             // 1500 minutes (25 h) shows as "01:00:00". A null Duration converts to 0 and shows
             // "00:00:00".
-            clsdurationreport.Duration_ = TimeSpan.FromMinutes(Convert.ToDouble((object)a.Duration)).ToString("hh\\:mm\\:ss");
+            clsdurationreport.Duration_ = TimeSpan.FromMinutes(Convert.ToDouble(a.Duration)).ToString("hh\\:mm\\:ss");
             // Only a status of exactly 0 shows as allotted. A null or any other value shows as
             // finished.
             clsdurationreport.Status = ((a.Status == 0) ? "ALLOTTED" : "FINISHED");
@@ -119,13 +119,11 @@ namespace SelmeLor
             clsadminReport.FileName = a.FileName;
             // Duration is read as seconds here, so 3725 gives "01:02:05". A null value shows
             // "00:00:00", and days are dropped from the hours just as in the duration report.
-            clsadminReport.Duration = TimeSpan.FromSeconds(Convert.ToDouble((object)a.Duration)).ToString("hh\\:mm\\:ss");
+            clsadminReport.Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString("hh\\:mm\\:ss");
             clsadminReport.Hospital = a.HospitalName;
-            ClsAdminReport clsadmin = clsadminReport;
-            int? workStatus = a.WorkStatus;
             // Only work status 7 counts as finished and only 10 as cancelled. A null or any other
             // value shows as processing.
-            clsadmin.Status = (workStatus == 7) ? "FINISHED" : ((workStatus == 10) ? "CANCELLED" : "PROCESSING");
+            clsadminReport.Status = (a.WorkStatus == ClsConstClass.Finished) ? "FINISHED" : ((a.WorkStatus == ClsConstClass.Status_Cancelled) ? "CANCELLED" : "PROCESSING");
             return clsadminReport;
         }
 
@@ -138,11 +136,9 @@ namespace SelmeLor
             clsadminReport.SLNO = index + 1;
             clsadminReport.Date = a.Date.Value.ToString("dd/MM/yyyy");
             clsadminReport.FileName = a.FileName;
-            clsadminReport.Duration = TimeSpan.FromSeconds(Convert.ToDouble((object)a.Duration)).ToString("hh\\:mm\\:ss");
+            clsadminReport.Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString("hh\\:mm\\:ss");
             clsadminReport.Hospital = a.HospitalName;
-            ClsAdminReport clsadmin = clsadminReport;
-            int? workStatus = a.WorkStatus;
-            clsadmin.Status = (workStatus == 7) ? "FINISHED" : ((workStatus == 10) ? "CANCELLED" : "PROCESSING");
+            clsadminReport.Status = (a.WorkStatus == ClsConstClass.Finished) ? "FINISHED" : ((a.WorkStatus == ClsConstClass.Status_Cancelled) ? "CANCELLED" : "PROCESSING");
             return clsadminReport;
         }
 
@@ -155,11 +151,9 @@ namespace SelmeLor
             clsadminReport.SLNO = index + 1;
             clsadminReport.Date = a.Date.Value.ToString("dd/MM/yyyy");
             clsadminReport.FileName = a.FileName;
-            clsadminReport.Duration = TimeSpan.FromSeconds(Convert.ToDouble((object)a.Duration)).ToString("hh\\:mm\\:ss");
+            clsadminReport.Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString("hh\\:mm\\:ss");
             clsadminReport.Hospital = a.HospitalName;
-            ClsAdminReport clsadmin = clsadminReport;
-            int? workStatus = a.WorkStatus;
-            clsadmin.Status = (workStatus == 7) ? "FINISHED" : ((workStatus == 10) ? "CANCELLED" : "PROCESSING");
+            clsadminReport.Status = (a.WorkStatus == ClsConstClass.Finished) ? "FINISHED" : ((a.WorkStatus == ClsConstClass.Status_Cancelled) ? "CANCELLED" : "PROCESSING");
             return clsadminReport;
         }
     }
