@@ -14,25 +14,25 @@ namespace SelmeLor
 		{
 			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).Any<ClsFRABuffer>())
 			{
-				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>();
-				if (DateBuffer.FilePosition_FRA == filePosition)
+				ClsFRABuffer buffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>();
+				if (buffer.FilePosition_FRA == filePosition)
 				{
-					byte[] array = File.ReadAllBytes(DateBuffer.FilePath_FRA);
-					long Default_ArraySize = 0L;
-					if (array.Length > DateBuffer.FilePosition_FRA + ClsConstClass.Default_ArraySize)
+					byte[] fileBytes = File.ReadAllBytes(buffer.FilePath_FRA);
+					long chunkSize = 0L;
+					if (fileBytes.Length > buffer.FilePosition_FRA + ClsConstClass.Default_ArraySize)
 					{
-						Default_ArraySize = ClsConstClass.Default_ArraySize;
+						chunkSize = ClsConstClass.Default_ArraySize;
 					}
 					else
 					{
-						Default_ArraySize = array.Length - DateBuffer.FilePosition_FRA;
+						chunkSize = fileBytes.Length - buffer.FilePosition_FRA;
 					}
-					byte[] array3 = this.SubByteArrayFRA(taskId, array, Default_ArraySize);
-					DateBuffer.Data_FRA = ClsConstClass.Combine_Download(DateBuffer.Data_FRA, array3);
+					byte[] chunk = this.SubByteArrayFRA(taskId, fileBytes, chunkSize);
+					buffer.Data_FRA = ClsConstClass.Combine_Download(buffer.Data_FRA, chunk);
 					return new DownloadChunk
 					{
-						Data = array3,
-						EndOfFile = DateBuffer.Status_FRA
+						Data = chunk,
+						EndOfFile = buffer.Status_FRA
 					};
 				}
 				byte[] array2 = new byte[0];
@@ -56,8 +56,8 @@ namespace SelmeLor
 			{
 				if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).Any<ClsFRABuffer>())
 				{
-					ClsFRABuffer ClsFRABuffer2 = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>();
-					string text = ClsFRABuffer2.FilePath_FRA;
+					ClsFRABuffer buffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>();
+					string text = buffer.FilePath_FRA;
 					byte[] contentBytes = File.ReadAllBytes(text);
 					return ClsConstClass.MD5SHA1(contentBytes);
 				}
@@ -133,13 +133,13 @@ namespace SelmeLor
 			{
 				if (ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).Any<ClsFRDDBuffer>())
 				{
-					ClsFRDDBuffer DateBuffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
-					if (DateBuffer.FilePosition > FilePosition)
+					ClsFRDDBuffer buffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
+					if (buffer.FilePosition > FilePosition)
 					{
 						return false;
 					}
-					DateBuffer.Data = ClsConstClass.Combine(DateBuffer.Data, Data);
-					DateBuffer.FilePosition = DateBuffer.Data.Length;
+					buffer.Data = ClsConstClass.Combine(buffer.Data, Data);
+					buffer.FilePosition = buffer.Data.Length;
 					return true;
 				}
 				return false;
@@ -156,19 +156,19 @@ namespace SelmeLor
 			{
 				if (ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).Any<ClsFRDDBuffer>())
 				{
-					ClsFRDDBuffer DateBuffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
+					ClsFRDDBuffer buffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
 					FRFileUploadDetails fileDetails = this.GetFileDetails(TaskID);
-					string text = fileDetails.Folder;
-					string text2 = fileDetails.FileName + ".doc";
-					string text3 = ClsConstClass.path_ + text + "\\Doc";
-					if (!Directory.Exists(text3))
+					string folder = fileDetails.Folder;
+					string docFileName = fileDetails.FileName + ".doc";
+					string docFolder = ClsConstClass.path_ + folder + "\\Doc";
+					if (!Directory.Exists(docFolder))
 					{
-						Directory.CreateDirectory(text3);
+						Directory.CreateDirectory(docFolder);
 					}
-					string text4 = ClsConstClass.MD5SHA1(DateBuffer.Data);
+					string text4 = ClsConstClass.MD5SHA1(buffer.Data);
 					if (text4 == Hash)
 					{
-						File.WriteAllBytes(text3 + "\\" + text2, DateBuffer.Data);
+						File.WriteAllBytes(docFolder + "\\" + docFileName, buffer.Data);
 						this.CompleteTaskFR_(TaskID);
 						int num4 = this.Update_InhouseFR(TaskID, Demo);
 						if (num4 == 1)
@@ -193,77 +193,77 @@ namespace SelmeLor
 
 		public byte[] SubByteArrayFRA(long TaskID, byte[] byteArray, long len)
 		{
-			byte[] array;
+			byte[] chunk;
 			if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == TaskID).Any<ClsFRABuffer>())
 			{
-				ClsFRABuffer DateBuffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == TaskID).FirstOrDefault<ClsFRABuffer>();
-				if (DateBuffer.FilePosition_FRA < byteArray.Length)
+				ClsFRABuffer buffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == TaskID).FirstOrDefault<ClsFRABuffer>();
+				if (buffer.FilePosition_FRA < byteArray.Length)
 				{
-					if (!(byteArray.Length < DateBuffer.FilePosition_FRA + ClsConstClass.Default_ArraySize))
+					if (!(byteArray.Length < buffer.FilePosition_FRA + ClsConstClass.Default_ArraySize))
 					{
-						array = new byte[len];
-						Array.Copy(byteArray, DateBuffer.FilePosition_FRA, array, 0L, len);
-						DateBuffer.FilePosition_FRA += ClsConstClass.Default_ArraySize;
-						if (byteArray.Length == DateBuffer.FilePosition_FRA)
+						chunk = new byte[len];
+						Array.Copy(byteArray, buffer.FilePosition_FRA, chunk, 0L, len);
+						buffer.FilePosition_FRA += ClsConstClass.Default_ArraySize;
+						if (byteArray.Length == buffer.FilePosition_FRA)
 						{
-							DateBuffer.Status_FRA = true;
+							buffer.Status_FRA = true;
 						}
 						else
 						{
-							DateBuffer.Status_FRA = false;
+							buffer.Status_FRA = false;
 						}
-						return array;
+						return chunk;
 					}
-					long num = byteArray.Length - DateBuffer.FilePosition_FRA;
-					array = new byte[num];
-					Array.Copy(byteArray, DateBuffer.FilePosition_FRA, array, 0L, num);
-					DateBuffer.FilePosition_FRA += num;
-					DateBuffer.Status_FRA = true;
-					return array;
+					long remaining = byteArray.Length - buffer.FilePosition_FRA;
+					chunk = new byte[remaining];
+					Array.Copy(byteArray, buffer.FilePosition_FRA, chunk, 0L, remaining);
+					buffer.FilePosition_FRA += remaining;
+					buffer.Status_FRA = true;
+					return chunk;
 				}
-				array = new byte[0];
-				return array;
+				chunk = new byte[0];
+				return chunk;
 			}
-			array = new byte[0];
-			return array;
+			chunk = new byte[0];
+			return chunk;
 		}
 
 		public byte[] SubByteArrayFRD(long TaskID, byte[] byteArray, long len)
 		{
-			byte[] array;
+			byte[] chunk;
 			if (ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID_FRD == TaskID).Any<ClsFRDBuffer>())
 			{
-				ClsFRDBuffer DateBuffer = ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID_FRD == TaskID).FirstOrDefault<ClsFRDBuffer>();
-				if (DateBuffer.FilePosition_FRD < byteArray.Length)
+				ClsFRDBuffer buffer = ClsConstClass.LstFRDBuffer.Where((ClsFRDBuffer x) => x.TaskID_FRD == TaskID).FirstOrDefault<ClsFRDBuffer>();
+				if (buffer.FilePosition_FRD < byteArray.Length)
 				{
-					if (!(byteArray.Length < DateBuffer.FilePosition_FRD + ClsConstClass.Default_ArraySize))
+					if (!(byteArray.Length < buffer.FilePosition_FRD + ClsConstClass.Default_ArraySize))
 					{
-						array = new byte[len];
-						Array.Copy(byteArray, DateBuffer.FilePosition_FRD, array, 0L, len);
-						if (byteArray.Length == DateBuffer.FilePosition_FRD + ClsConstClass.Default_ArraySize)
+						chunk = new byte[len];
+						Array.Copy(byteArray, buffer.FilePosition_FRD, chunk, 0L, len);
+						if (byteArray.Length == buffer.FilePosition_FRD + ClsConstClass.Default_ArraySize)
 						{
-							DateBuffer.FilePosition_FRD += ClsConstClass.Default_ArraySize;
-							DateBuffer.Status_FRD = true;
+							buffer.FilePosition_FRD += ClsConstClass.Default_ArraySize;
+							buffer.Status_FRD = true;
 						}
 						else
 						{
-							DateBuffer.FilePosition_FRD += ClsConstClass.Default_ArraySize;
-							DateBuffer.Status_FRD = false;
+							buffer.FilePosition_FRD += ClsConstClass.Default_ArraySize;
+							buffer.Status_FRD = false;
 						}
-						return array;
+						return chunk;
 					}
-					long num = byteArray.Length - DateBuffer.FilePosition_FRD;
-					array = new byte[num];
-					Array.Copy(byteArray, DateBuffer.FilePosition_FRD, array, 0L, num);
-					DateBuffer.FilePosition_FRD += num;
-					DateBuffer.Status_FRD = true;
-					return array;
+					long remaining = byteArray.Length - buffer.FilePosition_FRD;
+					chunk = new byte[remaining];
+					Array.Copy(byteArray, buffer.FilePosition_FRD, chunk, 0L, remaining);
+					buffer.FilePosition_FRD += remaining;
+					buffer.Status_FRD = true;
+					return chunk;
 				}
-				array = new byte[0];
-				return array;
+				chunk = new byte[0];
+				return chunk;
 			}
-			array = new byte[0];
-			return array;
+			chunk = new byte[0];
+			return chunk;
 		}
 
 		public int Is_ValidFRCheck(long TaskID, int UserID)
@@ -324,8 +324,8 @@ namespace SelmeLor
 			int result;
 			if (ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).Any<ClsFRDDBuffer>())
 			{
-				ClsFRDDBuffer DateBuffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
-				int UserType = this.GetUserRole(DateBuffer.UserID);
+				ClsFRDDBuffer buffer = ClsConstClass.LstFRDDBuffer.Where((ClsFRDDBuffer x) => x.TaskID == TaskID).FirstOrDefault<ClsFRDDBuffer>();
+				int UserType = this.GetUserRole(buffer.UserID);
 				if (UserType == ClsConstClass.FR)
 				{
 					WELDETECEntities weldetecEntities = new WELDETECEntities();
@@ -338,7 +338,7 @@ namespace SelmeLor
 						inhouseWorkFlow2.HomeTrans = new int?(ClsConstClassHT.NotAlloted);
 						inhouseWorkFlow2.AutoSavedUser = new int?(0);
 						inhouseWorkFlow2.WorkStatus = new int?(ClsConstClass.Finished);
-						inhouseWorkFlow2.FR = new int?(DateBuffer.UserID);
+						inhouseWorkFlow2.FR = new int?(buffer.UserID);
 						inhouseWorkFlow2.PatientName = Demo.PatientName;
 						inhouseWorkFlow2.DOB = Demo.DOB;
 						inhouseWorkFlow2.MRN = Demo.MRN;
