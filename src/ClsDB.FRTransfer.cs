@@ -35,10 +35,9 @@ namespace SelmeLor
 						EndOfFile = buffer.Status_FRA
 					};
 				}
-				byte[] array2 = new byte[0];
 				return new DownloadChunk
 				{
-					Data = array2,
+					Data = new byte[0],
 					EndOfFile = true
 				};
 			}
@@ -57,8 +56,7 @@ namespace SelmeLor
 				if (ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).Any<ClsFRABuffer>())
 				{
 					ClsFRABuffer buffer = ClsConstClass.LstFRABuffer.Where((ClsFRABuffer x) => x.TaskID_FRA == taskId).FirstOrDefault<ClsFRABuffer>();
-					string text = buffer.FilePath_FRA;
-					byte[] contentBytes = File.ReadAllBytes(text);
+					byte[] contentBytes = File.ReadAllBytes(buffer.FilePath_FRA);
 					return ClsConstClass.MD5SHA1(contentBytes);
 				}
 				return "";
@@ -96,9 +94,7 @@ namespace SelmeLor
 				FRFileList DBRow = WeldetecDB.FRFileLists.SingleOrDefault((FRFileList b) => b.TaskID == TaskID && b.Status != ClsConstClass.FR_Rejected);
 				if (DBRow != null)
 				{
-					int? num4 = DBRow.UserID;
-					int num5 = UserID;
-					if (num4.GetValueOrDefault() == num5 && num4 != null)
+					if (DBRow.UserID == UserID)
 					{
 						ClsConstClass.LstFRDDBuffer.Add(new ClsFRDDBuffer
 						{
@@ -165,13 +161,11 @@ namespace SelmeLor
 					{
 						Directory.CreateDirectory(docFolder);
 					}
-					string text4 = ClsConstClass.MD5SHA1(buffer.Data);
-					if (text4 == Hash)
+					if (ClsConstClass.MD5SHA1(buffer.Data) == Hash)
 					{
 						File.WriteAllBytes(docFolder + "\\" + docFileName, buffer.Data);
 						this.CompleteTaskFR_(TaskID);
-						int num4 = this.Update_InhouseFR(TaskID, Demo);
-						if (num4 == 1)
+						if (this.Update_InhouseFR(TaskID, Demo) == 1)
 						{
 							return true;
 						}
@@ -272,9 +266,7 @@ namespace SelmeLor
 			InhouseWorkFlow Dbrow = weldetecEntities.InhouseWorkFlows.SingleOrDefault((InhouseWorkFlow b) => b.TaskID == TaskID);
 			if (Dbrow != null)
 			{
-				int? workStatus = Dbrow.WorkStatus;
-				int readyFor_FR = ClsConstClass.ReadyFor_FR;
-				if (workStatus.GetValueOrDefault() == readyFor_FR && workStatus != null)
+				if (Dbrow.WorkStatus == ClsConstClass.ReadyFor_FR)
 				{
 					return ClsConstClass.FR_Check_Success;
 				}
@@ -294,7 +286,7 @@ namespace SelmeLor
 			int? workStatus = inhouseWorkFlow.WorkStatus;
 			if (UserType == ClsConstClass.MLS || UserType == ClsConstClass.QA)
 			{
-				if ((workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_MLS && workStatus != null) || (workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_QA && workStatus != null))
+				if (workStatus == ClsConstClass.ReadyFor_MLS || workStatus == ClsConstClass.ReadyFor_QA)
 				{
 					return ClsConstClass.Upload_Check_Success;
 				}
@@ -302,7 +294,7 @@ namespace SelmeLor
 			}
 			if (UserType == ClsConstClass.QC)
 			{
-				if (workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_QC && workStatus != null)
+				if (workStatus == ClsConstClass.ReadyFor_QC)
 				{
 					return ClsConstClass.Upload_Check_Success;
 				}
@@ -310,7 +302,7 @@ namespace SelmeLor
 			}
 			if (UserType == ClsConstClass.QC2)
 			{
-				if (workStatus.GetValueOrDefault() == ClsConstClass.ReadyFor_QC2 && workStatus != null)
+				if (workStatus == ClsConstClass.ReadyFor_QC2)
 				{
 					return ClsConstClass.Upload_Check_Success;
 				}
