@@ -324,19 +324,19 @@ namespace SelmeLor
 					InhouseWorkFlow inhouseWorkFlow2 = weldetecEntities.InhouseWorkFlows.SingleOrDefault((InhouseWorkFlow b) => b.TaskID == TaskID);
 					if (inhouseWorkFlow2 != null)
 					{
-						inhouseWorkFlow2.Inuse = new int?(ClsConstClassHT.NotInuse);
-						inhouseWorkFlow2.Allotted = new int?(ClsConstClassHT.NotAlloted);
-						inhouseWorkFlow2.AutoSaved = new int?(ClsConstClassHT.AutoSaved_No);
-						inhouseWorkFlow2.HomeTrans = new int?(ClsConstClassHT.NotAlloted);
-						inhouseWorkFlow2.AutoSavedUser = new int?(0);
-						inhouseWorkFlow2.WorkStatus = new int?(ClsConstClass.Finished);
-						inhouseWorkFlow2.FR = new int?(buffer.UserID);
+						inhouseWorkFlow2.Inuse = ClsConstClassHT.NotInuse;
+						inhouseWorkFlow2.Allotted = ClsConstClassHT.NotAlloted;
+						inhouseWorkFlow2.AutoSaved = ClsConstClassHT.AutoSaved_No;
+						inhouseWorkFlow2.HomeTrans = ClsConstClassHT.NotAlloted;
+						inhouseWorkFlow2.AutoSavedUser = 0;
+						inhouseWorkFlow2.WorkStatus = ClsConstClass.Finished;
+						inhouseWorkFlow2.FR = buffer.UserID;
 						inhouseWorkFlow2.PatientName = Demo.PatientName;
 						inhouseWorkFlow2.DOB = Demo.DOB;
 						inhouseWorkFlow2.MRN = Demo.MRN;
 						inhouseWorkFlow2.DictatorInitials = Demo.DictatorInitials;
-						inhouseWorkFlow2.FRLC = new decimal?(Demo.LC);
-						inhouseWorkFlow2.FRDate = new DateTime?(DateTime.Now);
+						inhouseWorkFlow2.FRLC = Demo.LC;
+						inhouseWorkFlow2.FRDate = DateTime.Now;
 						try
 						{
 							weldetecEntities.SaveChanges();
