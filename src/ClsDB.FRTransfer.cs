@@ -321,22 +321,22 @@ namespace SelmeLor
 				if (UserType == ClsConstClass.FR)
 				{
 					WELDETECEntities weldetecEntities = new WELDETECEntities();
-					InhouseWorkFlow inhouseWorkFlow2 = weldetecEntities.InhouseWorkFlows.SingleOrDefault((InhouseWorkFlow b) => b.TaskID == TaskID);
-					if (inhouseWorkFlow2 != null)
+					InhouseWorkFlow inhouseWorkFlow = weldetecEntities.InhouseWorkFlows.SingleOrDefault((InhouseWorkFlow b) => b.TaskID == TaskID);
+					if (inhouseWorkFlow != null)
 					{
-						inhouseWorkFlow2.Inuse = ClsConstClassHT.NotInuse;
-						inhouseWorkFlow2.Allotted = ClsConstClassHT.NotAlloted;
-						inhouseWorkFlow2.AutoSaved = ClsConstClassHT.AutoSaved_No;
-						inhouseWorkFlow2.HomeTrans = ClsConstClassHT.NotAlloted;
-						inhouseWorkFlow2.AutoSavedUser = 0;
-						inhouseWorkFlow2.WorkStatus = ClsConstClass.Finished;
-						inhouseWorkFlow2.FR = buffer.UserID;
-						inhouseWorkFlow2.PatientName = Demo.PatientName;
-						inhouseWorkFlow2.DOB = Demo.DOB;
-						inhouseWorkFlow2.MRN = Demo.MRN;
-						inhouseWorkFlow2.DictatorInitials = Demo.DictatorInitials;
-						inhouseWorkFlow2.FRLC = Demo.LC;
-						inhouseWorkFlow2.FRDate = DateTime.Now;
+						inhouseWorkFlow.Inuse = ClsConstClassHT.NotInuse;
+						inhouseWorkFlow.Allotted = ClsConstClassHT.NotAlloted;
+						inhouseWorkFlow.AutoSaved = ClsConstClassHT.AutoSaved_No;
+						inhouseWorkFlow.HomeTrans = ClsConstClassHT.NotAlloted;
+						inhouseWorkFlow.AutoSavedUser = 0;
+						inhouseWorkFlow.WorkStatus = ClsConstClass.Finished;
+						inhouseWorkFlow.FR = buffer.UserID;
+						inhouseWorkFlow.PatientName = Demo.PatientName;
+						inhouseWorkFlow.DOB = Demo.DOB;
+						inhouseWorkFlow.MRN = Demo.MRN;
+						inhouseWorkFlow.DictatorInitials = Demo.DictatorInitials;
+						inhouseWorkFlow.FRLC = Demo.LC;
+						inhouseWorkFlow.FRDate = DateTime.Now;
 						try
 						{
 							weldetecEntities.SaveChanges();
