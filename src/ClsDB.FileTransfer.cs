@@ -551,17 +551,17 @@ namespace SelmeLor
             {
                 if (taskId == ClsConstClass.TaskID_Download && filePosition == ClsConstClass.FilePosition_Download)
                 {
-                    byte[] array = File.ReadAllBytes(ClsConstClass.filepath_Download);
-                    long RecordNo_ = 0;
-                    if (array.Length >= ClsConstClass.FilePosition_Download + ClsConstClass.Default_ArraySize)
+                    byte[] fileBytes = File.ReadAllBytes(ClsConstClass.filepath_Download);
+                    long chunkSize = 0;
+                    if (fileBytes.Length >= ClsConstClass.FilePosition_Download + ClsConstClass.Default_ArraySize)
                     {
-                        RecordNo_ = ClsConstClass.Default_ArraySize;
+                        chunkSize = ClsConstClass.Default_ArraySize;
                     }
                     else
                     {
-                        RecordNo_ = array.Length - ClsConstClass.FilePosition_Download;
+                        chunkSize = fileBytes.Length - ClsConstClass.FilePosition_Download;
                     }
-                    byte[] Send_Array = SubByteArray(array, RecordNo_);
+                    byte[] Send_Array = SubByteArray(fileBytes, chunkSize);
                     if (ClsConstClass.File_Download == null)
                     {
                         ClsConstClass.File_Download = new byte[0];
@@ -731,24 +731,24 @@ namespace SelmeLor
         {
             if (ClsConstClass.LstFRDBuffer.Where(x => x.TaskID_FRD == taskId).Any())
             {
-                var TransDet = ClsConstClass.LstFRDBuffer.Where(x => x.TaskID_FRD == taskId).FirstOrDefault();
-                if (TransDet.FilePosition_FRD == filePosition)
+                var buffer = ClsConstClass.LstFRDBuffer.Where(x => x.TaskID_FRD == taskId).FirstOrDefault();
+                if (buffer.FilePosition_FRD == filePosition)
                 {
-                    byte[] array = File.ReadAllBytes(TransDet.FilePath_FRD);
-                    long RecordNo_ = 0;
-                    if (array.Length > TransDet.FilePosition_FRD + ClsConstClass.Default_ArraySize)
+                    byte[] fileBytes = File.ReadAllBytes(buffer.FilePath_FRD);
+                    long chunkSize = 0;
+                    if (fileBytes.Length > buffer.FilePosition_FRD + ClsConstClass.Default_ArraySize)
                     {
-                        RecordNo_ = ClsConstClass.Default_ArraySize;
+                        chunkSize = ClsConstClass.Default_ArraySize;
                     }
                     else
                     {
-                        RecordNo_ = array.Length - TransDet.FilePosition_FRD;
+                        chunkSize = fileBytes.Length - buffer.FilePosition_FRD;
                     }
-                    byte[] Send_Array = SubByteArrayFRD(taskId, array, RecordNo_);
-                    TransDet.Data_FRD = ClsConstClass.Combine_Download(TransDet.Data_FRD, Send_Array);
+                    byte[] Send_Array = SubByteArrayFRD(taskId, fileBytes, chunkSize);
+                    buffer.Data_FRD = ClsConstClass.Combine_Download(buffer.Data_FRD, Send_Array);
                     DownloadChunk MStreamObj = new DownloadChunk();
                     MStreamObj.Data = Send_Array;
-                    MStreamObj.EndOfFile = TransDet.Status_FRD;
+                    MStreamObj.EndOfFile = buffer.Status_FRD;
                     return MStreamObj;
 
                 }
@@ -778,11 +778,11 @@ namespace SelmeLor
             {
                 if (ClsConstClass.LstFRDBuffer.Where(x => x.TaskID_FRD == taskId).Any())
                 {
-                    var data = ClsConstClass.LstFRDBuffer.Where(x => x.TaskID_FRD == taskId).FirstOrDefault();
-                    string fileName_FP = data.FilePath_FRD;
-                    byte[] data_ = File.ReadAllBytes(fileName_FP);
+                    var buffer = ClsConstClass.LstFRDBuffer.Where(x => x.TaskID_FRD == taskId).FirstOrDefault();
+                    string fileName_FP = buffer.FilePath_FRD;
+                    byte[] contentBytes = File.ReadAllBytes(fileName_FP);
 
-                    string ret = ClsConstClass.MD5SHA1(data_);
+                    string ret = ClsConstClass.MD5SHA1(contentBytes);
 
                     return ret;
                 }
