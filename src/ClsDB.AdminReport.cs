@@ -56,7 +56,7 @@ namespace SelmeLor
                                   FileName = a.FileName,
                                   Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString(@"hh\:mm\:ss"),
                                   Hospital = a.HospitalName,
-                                  Status = a.WorkStatus == 7 ? "FINISHED" : a.WorkStatus == 10 ? "CANCELLED" : "PROCESSING"
+                                  Status = a.WorkStatus == ClsConstClass.Finished ? "FINISHED" : a.WorkStatus == ClsConstClass.Status_Cancelled ? "CANCELLED" : "PROCESSING"
                               }).AsEnumerable().Select((a, index) => { a.SLNO = index + 1; return a; }).ToList();
                 return Report;
             }
@@ -70,7 +70,7 @@ namespace SelmeLor
                                   FileName = a.FileName,
                                   Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString(@"hh\:mm\:ss"),
                                   Hospital = a.HospitalName,
-                                  Status = a.WorkStatus == 7 ? "FINISHED" : a.WorkStatus == 10 ? "CANCELLED" : "PROCESSING"
+                                  Status = a.WorkStatus == ClsConstClass.Finished ? "FINISHED" : a.WorkStatus == ClsConstClass.Status_Cancelled ? "CANCELLED" : "PROCESSING"
                               }).AsEnumerable().Select((a, index) => { a.SLNO = index + 1; return a; }).ToList();
                 return Report;
             }

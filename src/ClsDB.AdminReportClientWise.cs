@@ -49,7 +49,7 @@ namespace SelmeLor
                                     FileName = a.FileName,
                                     Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString(@"hh\:mm\:ss").ToString(),
                                     Hospital = a.HospitalName,
-                                    Status = ((a.WorkStatus == 7) ? "FINISHED" : (a.WorkStatus == 10) ? "CANCELLED" : "PROCESSING")
+                                    Status = ((a.WorkStatus == ClsConstClass.Finished) ? "FINISHED" : (a.WorkStatus == ClsConstClass.Status_Cancelled) ? "CANCELLED" : "PROCESSING")
 
                                 }).ToList());
                 }
