@@ -47,7 +47,7 @@ namespace SelmeLor
             }).ToList();
             Obj.Uploaded_Files = list.Where(x => x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == 1).Count();
             var Filesin = list.Where(x => x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == 1).Count();
-            var Filesout = list.Where(x => x.WorkStatus != (int)ClsConstClass.ReadyFor_FR && x.status != (int)ClsConstClass.Status_Complete).Count();
+            var Filesout = list.Where(x => x.WorkStatus != ClsConstClass.ReadyFor_FR && x.status != ClsConstClass.Status_Complete).Count();
             // Files in transcription is the gap between the uploaded count and the rows that are
             // neither ready for final review nor complete. It is taken as an absolute value, so
             // with 3 uploaded and 10 such rows it gives 7.
@@ -57,9 +57,9 @@ namespace SelmeLor
                 Files *= -1;
             }
             Obj.Files_in_Transcription = Files;
-            Obj.Files_in_FR = list.Where(x => x.WorkStatus == (int)ClsConstClass.ReadyFor_FR).Count();
-            Obj.Files_Completed_Awaiting_Download = list.Where(x => x.status == (int)ClsConstClass.Status_Ready).Count();
-            Obj.Files_Completed = list.Where(x => x.status == (int)ClsConstClass.Status_Complete).Count();
+            Obj.Files_in_FR = list.Where(x => x.WorkStatus == ClsConstClass.ReadyFor_FR).Count();
+            Obj.Files_Completed_Awaiting_Download = list.Where(x => x.status == ClsConstClass.Status_Ready).Count();
+            Obj.Files_Completed = list.Where(x => x.status == ClsConstClass.Status_Complete).Count();
             lstSummary.Add(Obj);
             return lstSummary;
         }

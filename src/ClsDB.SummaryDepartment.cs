@@ -81,7 +81,7 @@ namespace SelmeLor
                             Dictator = a.DictatorInitials,
                             PatientName = a.PatientName,
                             MRN = a.MRN,
-                            DOB = (object)a.DOB != null ? a.DOB : "",
+                            DOB = a.DOB != null ? a.DOB : "",
                             LC = (long)a.QCLC.GetValueOrDefault(),
                             WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS" :
                                          a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA" :
@@ -186,7 +186,7 @@ namespace SelmeLor
                           Dictator = a.DictatorInitials,
                           PatientName = a.PatientName,
                           MRN = a.MRN,
-                          DOB = (object)a.DOB != null ? a.DOB : "",
+                          DOB = a.DOB != null ? a.DOB : "",
                           LC = (long)a.QCLC.GetValueOrDefault(),
                           WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS" :
                                        a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA" :
@@ -252,7 +252,7 @@ namespace SelmeLor
                             Dictator = a.DictatorInitials,
                             PatientName = a.PatientName,
                             MRN = a.MRN,
-                            DOB = (object)a.DOB != null ? a.DOB : "",
+                            DOB = a.DOB != null ? a.DOB : "",
                             LC = (long)a.QCLC,
                             WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS" :
                                          a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA" :
@@ -316,7 +316,7 @@ namespace SelmeLor
                             Dictator = a.DictatorInitials,
                             PatientName = a.PatientName,
                             MRN = a.MRN,
-                            DOB = (object)a.DOB != null ? a.DOB : "",
+                            DOB = a.DOB != null ? a.DOB : "",
                             LC = (long)a.QCLC,
                             WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS" :
                                          a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA" :
@@ -380,7 +380,7 @@ namespace SelmeLor
                             Dictator = a.DictatorInitials,
                             PatientName = a.PatientName,
                             MRN = a.MRN,
-                            DOB = (object)a.DOB != null ? a.DOB : "",
+                            DOB = a.DOB != null ? a.DOB : "",
                             LC = (long)a.QCLC,
                             WorkStatus = a.WorkStatus == ClsConstClass.ReadyFor_MLS ? "MLS" :
                                          a.WorkStatus == ClsConstClass.ReadyFor_QA ? "QA" :
