@@ -251,10 +251,10 @@ namespace SelmeLor
                 // are copied.
                 if (byteArray.Length < ClsConstClass.FilePosition_Download + ClsConstClass.Default_ArraySize)
                 {
-                    long totalFileSize = byteArray.Length - ClsConstClass.FilePosition_Download;
-                    data = new byte[totalFileSize];
-                    Array.Copy(byteArray, ClsConstClass.FilePosition_Download, data, 0, totalFileSize);
-                    ClsConstClass.FilePosition_Download += totalFileSize;
+                    long remaining = byteArray.Length - ClsConstClass.FilePosition_Download;
+                    data = new byte[remaining];
+                    Array.Copy(byteArray, ClsConstClass.FilePosition_Download, data, 0, remaining);
+                    ClsConstClass.FilePosition_Download += remaining;
                     ClsConstClass.status_Download = true;
                     return data;
                 }
@@ -300,10 +300,10 @@ namespace SelmeLor
             {
                 if (byteArray.Length < ClsConstClass.FilePosition_Download_FR_Audio + ClsConstClass.Default_ArraySize)
                 {
-                    long totalFileSize = byteArray.Length - ClsConstClass.FilePosition_Download_FR_Audio;
-                    data = new byte[totalFileSize];
-                    Array.Copy(byteArray, ClsConstClass.FilePosition_Download_FR_Audio, data, 0, totalFileSize);
-                    ClsConstClass.FilePosition_Download_FR_Audio += totalFileSize;
+                    long remaining = byteArray.Length - ClsConstClass.FilePosition_Download_FR_Audio;
+                    data = new byte[remaining];
+                    Array.Copy(byteArray, ClsConstClass.FilePosition_Download_FR_Audio, data, 0, remaining);
+                    ClsConstClass.FilePosition_Download_FR_Audio += remaining;
                     ClsConstClass.status_Download_FR_Audio = true;
                     return data;
                 }
@@ -345,10 +345,10 @@ namespace SelmeLor
             {
                 if (byteArray.Length < ClsConstClass.FilePosition_Download_FR_Doc + ClsConstClass.Default_ArraySize)
                 {
-                    long totalFileSize = byteArray.Length - ClsConstClass.FilePosition_Download_FR_Doc;
-                    data = new byte[totalFileSize];
-                    Array.Copy(byteArray, ClsConstClass.FilePosition_Download_FR_Doc, data, 0, totalFileSize);
-                    ClsConstClass.FilePosition_Download_FR_Doc += totalFileSize;
+                    long remaining = byteArray.Length - ClsConstClass.FilePosition_Download_FR_Doc;
+                    data = new byte[remaining];
+                    Array.Copy(byteArray, ClsConstClass.FilePosition_Download_FR_Doc, data, 0, remaining);
+                    ClsConstClass.FilePosition_Download_FR_Doc += remaining;
                     ClsConstClass.status_Download_FR_Doc = true;
                     return data;
                 }
