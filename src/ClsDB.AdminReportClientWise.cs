@@ -14,7 +14,7 @@ namespace SelmeLor
         {
             {
 
-                var AppUsers = new List<ClsAdminReport>();
+                var Report = new List<ClsAdminReport>();
                 using (var db = new WELDETECEntities())
                 {
                     // Both bounds are inclusive, with the start and end days widened by
@@ -41,7 +41,7 @@ namespace SelmeLor
                     // "01:01:01". A null Duration converts to 0 and shows "00:00:00". Date.Value
                     // throws if a row has no date. Status 7 is finished, 10 is cancelled, and any
                     // other value is processing.
-                    AppUsers = (Results
+                    Report = (Results
                                 .Select((a, index) => new ClsAdminReport
                                 {
                                     SLNO = index + 1,
@@ -55,7 +55,7 @@ namespace SelmeLor
                 }
 
 
-                return AppUsers;
+                return Report;
             }
 
         }

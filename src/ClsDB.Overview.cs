@@ -330,7 +330,7 @@ namespace SelmeLor
             // string, and a null DOB is also turned into an empty string. Any status not in the chain
             // is shown as "--". The chain checks ReadyFor_MLS, while the overview uses
             // ClsConstClass.MLS.
-            var data2 = res.Select((a, index) => new FRDepartmentReport
+            var report = res.Select((a, index) => new FRDepartmentReport
             {
                 SLNO = index + 1,
                 TaskID = a.TaskID.Value,
@@ -354,7 +354,7 @@ namespace SelmeLor
                     : "--"
             }).ToList();
 
-            return data2;
+            return report;
         }
         /// <summary>
         /// Same as GetFRCompleteReport, but only Finished tasks are kept. Every row's WorkStatus
@@ -385,7 +385,7 @@ namespace SelmeLor
 
             // The same mapping applies as in GetFRCompleteReport. Nulls in TaskID, DateCreated or
             // QCLC throw here as well.
-            var data2 = res.Select((a, index) => new FRDepartmentReport
+            var report = res.Select((a, index) => new FRDepartmentReport
             {
                 SLNO = index + 1,
                 TaskID = a.TaskID.Value,
@@ -409,7 +409,7 @@ namespace SelmeLor
                     : "--"
             }).ToList();
 
-            return data2;
+            return report;
         }
         #endregion
     }

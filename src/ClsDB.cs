@@ -98,8 +98,8 @@ namespace SelmeLor
 
                 else
                 {
-                   var x1 = rows.Where(p => p.FR == UserID).Select(p => new { p.TaskID, p.FileName, p.Name, p.DateStr, p.FRLC }).ToList();
-                    FRReport = x1.Select(x => new FrReport
+                   var userRows = rows.Where(p => p.FR == UserID).Select(p => new { p.TaskID, p.FileName, p.Name, p.DateStr, p.FRLC }).ToList();
+                    FRReport = userRows.Select(x => new FrReport
                     {
                         TaskID = x.TaskID.Value,
                         FileName = x.FileName,
