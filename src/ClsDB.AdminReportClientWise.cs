@@ -47,7 +47,7 @@ namespace SelmeLor
                                     SLNO = index + 1,
                                     Date = a.Date.Value.ToString("dd/MM/yyyy"),
                                     FileName = a.FileName,
-                                    Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString(@"hh\:mm\:ss").ToString(),
+                                    Duration = TimeSpan.FromSeconds(Convert.ToDouble(a.Duration)).ToString(@"hh\:mm\:ss"),
                                     Hospital = a.HospitalName,
                                     Status = ((a.WorkStatus == ClsConstClass.Finished) ? "FINISHED" : (a.WorkStatus == ClsConstClass.Status_Cancelled) ? "CANCELLED" : "PROCESSING")
 
