@@ -85,14 +85,14 @@ namespace SelmeLor
             var DtEnd = ClsConstClass.AbsoluteEnd(Dt);
             using (WELDETECEntities Ent = new WELDETECEntities())
             {
-                var result = (from dt in Ent.InhouseWorkFlows
-                              where dt.Date >= DtStart && dt.Date <= DtEnd
-                              join K in Ent.Hospitals on dt.HospitalID equals K.HospitalID
+                var result = (from IH in Ent.InhouseWorkFlows
+                              where IH.Date >= DtStart && IH.Date <= DtEnd
+                              join K in Ent.Hospitals on IH.HospitalID equals K.HospitalID
                               select new
                               {
-                                  dt.TaskID,
+                                  IH.TaskID,
                                   K.HospitalName,
-                                  dt.WorkStatus,
+                                  IH.WorkStatus,
                               }).ToList();
                 var Final = result.GroupBy(n => n.HospitalName).ToList().Select(group => new FrStartupReport
                 {

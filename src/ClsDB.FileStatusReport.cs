@@ -147,16 +147,16 @@ namespace SelmeLor
         public bool RejectTasks(List<TaskList> TskList)
         {
             WELDETECEntities db = new WELDETECEntities();
-            InhouseWorkFlow TaskObj;
+            InhouseWorkFlow WorkFlowObj;
             FRFileList FRObj;
             foreach (TaskList TL in TskList)
             {
                 long ID = TL.TaskID;
-                TaskObj = db.InhouseWorkFlows.SingleOrDefault(b => b.TaskID == ID);
+                WorkFlowObj = db.InhouseWorkFlows.SingleOrDefault(b => b.TaskID == ID);
 
-                if (TaskObj != null)
+                if (WorkFlowObj != null)
                 {
-                    TaskObj.WorkStatus = ClsConstClass.RejectedBy_FR;
+                    WorkFlowObj.WorkStatus = ClsConstClass.RejectedBy_FR;
                     
                 }
                 // Only an entry not yet rejected is picked, so repeating a rejection finds nothing
