@@ -428,7 +428,7 @@ namespace SelmeLor
 
             ClsUploadBuffer Upload = ClsConstClass.LstUploadBuffer.Where(x => x.TaskID == TaskID).FirstOrDefault();
 
-            InhouseWorkFlow objWorkFlow = new InhouseWorkFlow { TaskID = TaskID, HospitalID = Upload.HospitalID, Date = Upload.Date, FileName = FileName, Duration = ObjAudioDuration.Get_Duration(Folder, FileName), Folder = Folder, ClientNumber = ClientNo, MLS = 0, MLSLC = 0, MLSAccuracy = 0, MLSDate = DateTime.Today, QA = 0, QALC = 0, QAAccuracy = 0, QADate = DateTime.Today, QC = 0, QCLC = 0, QCAccuracy = 0, QCDate = DateTime.Today, QC2 = 0, QC2LC = 0, QC2Date = DateTime.Today, FR = 0, FRLC = 0, FRDate = DateTime.Today, Comments = "", Inuse = 0, Allotted = 0, WorkStatus = 1, Priority = 0, AutoSaved = 0, AutoSavedUser = 0, HomeTrans = 0, OutSourced = 0, Vendor = 0, Status = 1 };
+            InhouseWorkFlow objWorkFlow = new InhouseWorkFlow { TaskID = TaskID, HospitalID = Upload.HospitalID, Date = Upload.Date, FileName = FileName, Duration = ObjAudioDuration.Get_Duration(Folder, FileName), Folder = Folder, ClientNumber = ClientNo, MLS = 0, MLSLC = 0, MLSAccuracy = 0, MLSDate = DateTime.Today, QA = 0, QALC = 0, QAAccuracy = 0, QADate = DateTime.Today, QC = 0, QCLC = 0, QCAccuracy = 0, QCDate = DateTime.Today, QC2 = 0, QC2LC = 0, QC2Date = DateTime.Today, FR = 0, FRLC = 0, FRDate = DateTime.Today, Comments = "", Inuse = 0, Allotted = 0, WorkStatus = ClsConstClass.ReadyFor_MLS, Priority = 0, AutoSaved = 0, AutoSavedUser = 0, HomeTrans = 0, OutSourced = 0, Vendor = 0, Status = 1 };
 
             entities.InhouseWorkFlows.Add(objWorkFlow);
 
