@@ -485,8 +485,7 @@ namespace SelmeLor
                 ClsConstClass.File_Download = new byte[0];
                 ClsConstClass.status_Download = true;
 
-                Transcription TransDet = new Transcription();
-                TransDet = Get_Transcription(TaskID);
+                Transcription TransDet = Get_Transcription(TaskID);
 
                 ClsConstClass.TaskID_Download = TaskID;
                 ClsConstClass.filename_Download = TransDet.FileName;
@@ -680,8 +679,7 @@ namespace SelmeLor
                 ClsConstClass.LstFRDBuffer.Remove(ClsConstClass.LstFRDBuffer.Where(x => x.TaskID_FRD == TaskID).FirstOrDefault());
             }
 
-            Transcription TransDet = new Transcription();
-            TransDet = Get_Transcription(TaskID);
+            Transcription TransDet = Get_Transcription(TaskID);
 
 
             string dir_Folder = TransDet.Folder;
@@ -822,8 +820,7 @@ namespace SelmeLor
                 ClsConstClass.LstFRABuffer.Remove(ClsConstClass.LstFRABuffer.Where(x => x.TaskID_FRA == TaskID).FirstOrDefault());
             }
 
-            Transcription TransDet = new Transcription();
-            TransDet = Get_Transcription(TaskID);
+            Transcription TransDet = Get_Transcription(TaskID);
 
 
             string dir_Folder = TransDet.Folder;
