@@ -88,7 +88,7 @@ namespace SelmeLor
 
         public List<FRDepartmentReport> GetFRDepartmentRpt(DateTime DtFrom, DateTime DtTo, Int32 Hosp,string Dept)
         {
-            List<FRDepartmentReport> iEntyList = new List<FRDepartmentReport>();
+            List<FRDepartmentReport> ReportList = new List<FRDepartmentReport>();
             WELDETECEntities con = new WELDETECEntities();
             // Widens the bounds so the whole of both end days is included before comparing against
             // Date.
@@ -138,7 +138,7 @@ namespace SelmeLor
 
             // Hosp 0 and Dept "All" each mean no filter; the department match is exact and
             // case-sensitive.
-            iEntyList = query1.Where(a =>
+            ReportList = query1.Where(a =>
                 (a.HospitalID == Hosp || Hosp == 0) &&
                (a.Department == Dept || Dept == "All")
             ).Select((a, index) => new FRDepartmentReport
@@ -158,7 +158,7 @@ namespace SelmeLor
                 WorkStatus = a.WorkStatus
             }).ToList();
 
-            return iEntyList;
+            return ReportList;
         }
     }
 }

@@ -124,12 +124,12 @@ namespace SelmeLor
         /// </summary>
         private void CompleteUploadTask(long TaskID)
         {
-            WELDETECEntities Entities1 = new WELDETECEntities();
-            var result_Task = Entities1.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
+            WELDETECEntities Entities = new WELDETECEntities();
+            var result_Task = Entities.Tasks.SingleOrDefault(b => b.TaskID == TaskID);
             if (result_Task != null)
             {
                 result_Task.uploadstatus = ClsConstClass.UploadStatus_Completed;
-                Entities1.SaveChanges();
+                Entities.SaveChanges();
             }
         }
 
