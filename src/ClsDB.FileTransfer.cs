@@ -566,29 +566,29 @@ namespace SelmeLor
                         ClsConstClass.File_Download = new byte[0];
                     }
                     ClsConstClass.File_Download = ClsConstClass.Combine_Download(ClsConstClass.File_Download, Send_Array);
-                    DownloadChunk MStreamObj = new DownloadChunk();
-                    MStreamObj.Data = Send_Array;
-                    MStreamObj.EndOfFile = ClsConstClass.status_Download;
-                    return MStreamObj;
+                    DownloadChunk downloadChunk = new DownloadChunk();
+                    downloadChunk.Data = Send_Array;
+                    downloadChunk.EndOfFile = ClsConstClass.status_Download;
+                    return downloadChunk;
                 }
                 else
                 {
                     Enter_Log("Err", DateTime.Now.ToString() + " : Download file chunk failed with task id/ file position mismatch for file with TaskID :" + taskId.ToString());
                     byte[] Send_Array = new byte[0];
-                    DownloadChunk MStreamObj = new DownloadChunk();
-                    MStreamObj.Data = Send_Array;
-                    MStreamObj.EndOfFile = true;
-                    return MStreamObj;
+                    DownloadChunk downloadChunk = new DownloadChunk();
+                    downloadChunk.Data = Send_Array;
+                    downloadChunk.EndOfFile = true;
+                    return downloadChunk;
                 }
             }
             catch (Exception EX)
             {
                 Enter_Log("Err", DateTime.Now.ToString() + " : Download file chunk failed for file with TaskID :" + taskId.ToString() + " [MESSAGE:] " + EX.Message);
                 byte[] Send_Array = new byte[0];
-                DownloadChunk MStreamObj = new DownloadChunk();
-                MStreamObj.Data = Send_Array;
-                MStreamObj.EndOfFile = true;
-                return MStreamObj;
+                DownloadChunk downloadChunk = new DownloadChunk();
+                downloadChunk.Data = Send_Array;
+                downloadChunk.EndOfFile = true;
+                return downloadChunk;
             }
         }
 
@@ -744,28 +744,28 @@ namespace SelmeLor
                     }
                     byte[] Send_Array = SubByteArrayFRD(taskId, fileBytes, chunkSize);
                     buffer.Data_FRD = ClsConstClass.Combine_Download(buffer.Data_FRD, Send_Array);
-                    DownloadChunk MStreamObj = new DownloadChunk();
-                    MStreamObj.Data = Send_Array;
-                    MStreamObj.EndOfFile = buffer.Status_FRD;
-                    return MStreamObj;
+                    DownloadChunk downloadChunk = new DownloadChunk();
+                    downloadChunk.Data = Send_Array;
+                    downloadChunk.EndOfFile = buffer.Status_FRD;
+                    return downloadChunk;
 
                 }
                 else
                 {
                     byte[] Send_Array = new byte[0];
-                    DownloadChunk MStreamObj = new DownloadChunk();
-                    MStreamObj.Data = Send_Array;
-                    MStreamObj.EndOfFile = true;
-                    return MStreamObj;
+                    DownloadChunk downloadChunk = new DownloadChunk();
+                    downloadChunk.Data = Send_Array;
+                    downloadChunk.EndOfFile = true;
+                    return downloadChunk;
                 }
             }
             else
             {
                 byte[] Send_Array = new byte[0];
-                DownloadChunk MStreamObj = new DownloadChunk();
-                MStreamObj.Data = Send_Array;
-                MStreamObj.EndOfFile = true;
-                return MStreamObj;
+                DownloadChunk downloadChunk = new DownloadChunk();
+                downloadChunk.Data = Send_Array;
+                downloadChunk.EndOfFile = true;
+                return downloadChunk;
             }
         }
 
