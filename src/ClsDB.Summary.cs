@@ -45,8 +45,8 @@ namespace SelmeLor
                 I.HomeTrans,
                 T.status
             }).ToList();
-            Obj.Uploaded_Files = list.Where(x => x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == 1).Count();
-            var Filesin = list.Where(x => x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == 1).Count();
+            Obj.Uploaded_Files = list.Where(x => x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == ClsConstClass.ReadyFor_MLS).Count();
+            var Filesin = list.Where(x => x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == ClsConstClass.ReadyFor_MLS).Count();
             var Filesout = list.Where(x => x.WorkStatus != ClsConstClass.ReadyFor_FR && x.status != ClsConstClass.Status_Complete).Count();
             // Files in transcription is the gap between the uploaded count and the rows that are
             // neither ready for final review nor complete. It is taken as an absolute value, so

@@ -33,15 +33,13 @@ namespace SelmeLor
                     //Inprogress
                     if (Type == 1)
                     {
-                        // Type 1 keeps rows with every flag at zero and WorkStatus equal to the
-                        // literal 1, not a named constant. A change to the stage constants will
-                        // not change this filter.
+                        // Type 1 keeps rows with every flag at zero and WorkStatus ReadyFor_MLS.
                         var Result = (from x in dbcontext.InhouseWorkFlows
                                             where
                                                     x.Date >= DtStart && x.Date <= DtEnd &&
                                                     x.HospitalID == HospID && x.ClientNumber == Dept &&
                                                     x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 &&
-                                                    x.HomeTrans == 0 && x.WorkStatus == 1
+                                                    x.HomeTrans == 0 && x.WorkStatus == ClsConstClass.ReadyFor_MLS
                                             select x)
                                       .Join(dbcontext.Tasks,
                                       IH => IH.TaskID,
@@ -114,8 +112,8 @@ namespace SelmeLor
                                       where
                                               x.Date >= DtStart && x.Date <= DtEnd &&
                                               x.HospitalID == HospID && x.ClientNumber == Dept &&
-                                              x.Allotted == 1 &&
-                                              x.HomeTrans == 1 && x.WorkStatus == ClsConstClass.ReadyFor_MLS
+                                              x.Allotted == ClsConstClass.Alloted &&
+                                              x.HomeTrans == ClsConstClassHT.HomeTransFile_True && x.WorkStatus == ClsConstClass.ReadyFor_MLS
                                       select x)
                        .Join(dbcontext.Tasks.Where(x => x.status != ClsConstClass.Status_Complete),
                        IH => IH.TaskID,

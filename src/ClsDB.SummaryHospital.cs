@@ -23,7 +23,7 @@ namespace SelmeLor
             // on both boundary values are included.
             DateTime DtStart = ClsConstClass.AbsoluteStart(DtFrom);
             DateTime DtEnd = ClsConstClass.AbsoluteEnd(DtTo);
-            // Stage 1 keeps only work with every flag at zero and WorkStatus 1. That is work not
+            // Stage 1 keeps only work with every flag at zero and WorkStatus ReadyFor_MLS. That is work not
             // in use, not allotted, not outsourced and not sent home.
             if (Type == 1) // TOAL MLS
             {
@@ -35,7 +35,7 @@ namespace SelmeLor
                     // row with no matching path row is dropped, so it is never counted. The join
                     // is an SQL equality, so a null HospitalID never matches, and the later
                     // HospitalID.Value reads rows whose HospitalID was matched.
-                    var HospitalWork = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == 1).Join(Context.Tasks, IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new {IH, TK})
+                    var HospitalWork = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == ClsConstClass.ReadyFor_MLS).Join(Context.Tasks, IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new {IH, TK})
                         .Join(Context.WELDETECPaths, IHTK => new { IHTK.IH.HospitalID, IHTK.IH.ClientNumber }, KCHP => new { KCHP.HospitalID, KCHP.ClientNumber }, (IHTK, KCHP) => new { IHTK, KCHP })
                         .Select(x => new
                         {
@@ -67,7 +67,7 @@ namespace SelmeLor
                 {
                     // Same as the all-hospitals query, plus the HospitalID == HospID filter
                     // applied on the server.
-                    var HospitalWork = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.HospitalID == HospID && x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == 1).Join(Context.Tasks, IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new { IH, TK })
+                    var HospitalWork = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.HospitalID == HospID && x.Inuse == 0 && x.Allotted == 0 && x.OutSourced == 0 && x.HomeTrans == 0 && x.WorkStatus == ClsConstClass.ReadyFor_MLS).Join(Context.Tasks, IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new { IH, TK })
                         .Join(Context.WELDETECPaths, IHTK => new { IHTK.IH.HospitalID, IHTK.IH.ClientNumber }, KCHP => new { KCHP.HospitalID, KCHP.ClientNumber }, (IHTK, KCHP) => new { IHTK, KCHP })
                         .Select(x => new
                         {
@@ -104,7 +104,7 @@ namespace SelmeLor
                 {
                     // The allotted-and-home-transcription test applies only to the ReadyFor_MLS
                     // rows. The second set has no flag filters at all.
-                    var HospitalWork1 = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.Allotted == 1 && x.HomeTrans == 1 &&
+                    var HospitalWork1 = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.Allotted == ClsConstClass.Alloted && x.HomeTrans == ClsConstClassHT.HomeTransFile_True &&
                                                x.WorkStatus == ClsConstClass.ReadyFor_MLS).Join(
                                                Context.Tasks.Where(x => x.status != ClsConstClass.Status_Complete), 
                                                IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new { IH, TK })
@@ -154,8 +154,8 @@ namespace SelmeLor
                 {
                     // Single-hospital version of the first stage 2 set. HospitalID is filtered on
                     // the server before the joins.
-                    var HospitalWork1 = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.HospitalID == HospID && x.Allotted == 1 &&
-                                                x.HomeTrans == 1 && x.WorkStatus == ClsConstClass.ReadyFor_MLS).
+                    var HospitalWork1 = Context.InhouseWorkFlows.Where(x => x.Date >= DtStart && x.Date <= DtEnd && x.HospitalID == HospID && x.Allotted == ClsConstClass.Alloted &&
+                                                x.HomeTrans == ClsConstClassHT.HomeTransFile_True && x.WorkStatus == ClsConstClass.ReadyFor_MLS).
                                                 Join(Context.Tasks.Where(x => x.status != ClsConstClass.Status_Complete),
                                                 IH => IH.TaskID, TK => TK.TaskID, (IH, TK) => new { IH, TK })
                                           .Join(Context.WELDETECPaths, IHTK => new { IHTK.IH.HospitalID, IHTK.IH.ClientNumber }, KCHP => new { KCHP.HospitalID, KCHP.ClientNumber }, (IHTK, KCHP) => new { IHTK, KCHP })
