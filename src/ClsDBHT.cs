@@ -36,7 +36,6 @@ namespace SelmeLor
         /// <returns>list of tasks</returns>
         public HTTask[] GetHTTasksQC2(int UserID)
         {
-            WELDETECEntities db = new WELDETECEntities();
             return GetHTFilesQC2(UserID).ToArray();
         }
         /// <summary>
